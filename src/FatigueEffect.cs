@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class FatigueEffect : ActorEffect
+{
+    protected override void ApplyEffect()
+    {
+        PlayerActor player = (PlayerActor)actor;
+        if (player == null)
+        {
+            return;
+        }
+
+        player.AddFatigue(amount);
+        StatusTextDisplay.GetRef().DisplayText("The food has a weird taste...");
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class HealthEffect : ActorEffect
+{
+    protected override void ApplyEffect()
+    {
+        this.actor.AddHealth(this.amount);
+    }
+}
