@@ -577,7 +577,7 @@ public class SerialisazionUtil {
             }
             if (type.IsGenericType) {
                 foreach (Type arg in type.GetGenericArguments()) {
-                    if (!IsAllowedType(arg)) {
+                    if (arg != typeof(object) && !IsAllowedType(arg)) {
                         return false;
                     }
                 }

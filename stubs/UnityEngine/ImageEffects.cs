@@ -1,0 +1,9 @@
+// Stand-in for the Unity Standard Assets image effect (not Unity): BlurOptimized, a MonoBehaviour only switched on and off.
+namespace UnityStandardAssets.ImageEffects
+{
+    public class BlurOptimized : UnityEngine.MonoBehaviour
+    {
+        public int downsample = 1, blurIterations = 2;
+        public float blurSize = 3f;
+    }
+}
