@@ -425,7 +425,7 @@ public class SaveInfoControl : MonoBehaviour {
         si.props.Add("rotation", rot);
 
 
-        Container container = GetComponentInChildren<Container>();
+        Container container = GetComponentInChildren<Container>(true);
         if (container != null) {
             List<SaveInfo> items = new List<SaveInfo>();
             List<int> itempositions = new List<int>();

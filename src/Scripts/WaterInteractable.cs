@@ -233,6 +233,7 @@ public class WaterInteractable : Interactable, TimeWarper, Saveable
 				return;
 			}
 			user.GetComponent<AudioSource> ().PlayOneShot (fillSound);
+			Destroy (inv.GetSelectedItem ());
 			inv.RemoveSelectedItem ();
 			user.GetComponent<PlayerControls> ().ActivateItem ();
 

@@ -43,6 +43,15 @@ namespace UnityEngine
             var all = sceneObjects.ToList();
             foreach (var go in all) foreach (var c in go.components.ToList()) Awake(c);
             foreach (var go in all) foreach (var c in go.components.ToList()) Refresh(c);
+            FlushDestroys();   // what destroyed itself while the scene loaded is gone before the first Update
+        }
+
+        static void FlushDestroys()
+        {
+            var due = destroyQueue.Where(d => d.time <= Time.time).ToList();
+            destroyQueue.RemoveAll(d => d.time <= Time.time);
+            foreach (var d in due) DestroyNow(d.obj);
+            sceneObjects.RemoveAll(g => g.destroyed);
         }
 
         public static void Frame()
@@ -69,10 +78,7 @@ namespace UnityEngine
             coroutines.RemoveAll(co => co.done);
             Broadcast("LateUpdate");
             foreach (var c in liveList.ToList()) if (c.live && c is IEngineUpdate u) u.EngineUpdate();
-            var due = destroyQueue.Where(d => d.time <= Time.time).ToList();
-            destroyQueue.RemoveAll(d => d.time <= Time.time);
-            foreach (var d in due) DestroyNow(d.obj);
-            sceneObjects.RemoveAll(g => g.destroyed);
+            FlushDestroys();
             if (pendingScene >= 0) { int i = pendingScene; pendingScene = -1; LoadScene(i); }
             Input.EndFrame();
         }

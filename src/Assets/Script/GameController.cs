@@ -74,6 +74,7 @@ public class GameController : MonoBehaviour, TimeWarper {
 	}
 
 	void Awake() {
+		EXITING = false;
 		if (SceneManager.GetActiveScene().buildIndex < SCENE_INDEX_ISLAND)
 			return;
 		SerialisazionUtil.CheckSaveFolder();

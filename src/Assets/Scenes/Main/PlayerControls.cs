@@ -28,11 +28,11 @@ public class PlayerControls : MonoBehaviour {
 	public float jumpStamina = 5f;
 	public float lookSpeed = 2f;
 	public float interactDist = 4f;
-	public float punchDist = 2.5f;
+	public float punchDist = 3.5f;
 	public float punchDamage = 2f;
 	public float throwSpeed = 20f;
 	public float swingTime = 0.4f;
-	public float swingReach = 1.5f;
+	public float swingReach = 3f;
 	public float actionDelay = 0.8f;
 
 	const float minRunStamina = 1f;
@@ -50,7 +50,6 @@ public class PlayerControls : MonoBehaviour {
 
 	float nextActionTime;
 
-	Interactable lookTarget;
 	Interactable actionTarget;
 	float actionEndTime;
 
@@ -177,7 +176,7 @@ public class PlayerControls : MonoBehaviour {
 			inv.DropSelectedItem();
 		}
 
-		lookTarget = null;
+		Interactable lookTarget = null;
 		RaycastHit hit;
 		if(LookRay(interactDist, out hit)){
 			lookTarget = hit.collider.GetComponentInParent<Interactable>();
@@ -285,9 +284,6 @@ public class PlayerControls : MonoBehaviour {
 
 	public void SetActionsEnabled(bool e){
 		actionsEnabled = e;
-		if(!e){
-			lookTarget = null;
-		}
 	}
 
 	void StopMoving(){
@@ -478,7 +474,7 @@ public class PlayerControls : MonoBehaviour {
 		}
 	}
 
-	//the swing moves the hand forward and back; the weapon's tracer hits what it touches
+	//the swing moves the hand out to the looked-at point and back; the weapon's tracer hits what it touches
 	void UpdateSwing(){
 		if(!swinging){
 			return;
@@ -488,7 +484,7 @@ public class PlayerControls : MonoBehaviour {
 			EndSwing();
 			return;
 		}
-		hand.localPosition = handBasePos + Vector3.forward * swingReach * Mathf.Sin(t * Mathf.PI);
+		hand.localPosition = Vector3.Lerp(handBasePos, Vector3.forward * swingReach, Mathf.Sin(t * Mathf.PI));
 	}
 
 	void EndSwing(){
