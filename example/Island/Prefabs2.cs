@@ -133,7 +133,7 @@ static partial class Prefabs
         P("Prefabs/World/Crab", go => {
             go.layer = L("Actors");
             Body(go, 5, true);
-            CapsuleCollider c = Build.Add<CapsuleCollider>(go); c.radius = 0.5f; c.height = 1; c.center = new Vector3(0, 0.5f, 0);
+            CapsuleCollider c = Build.Add<CapsuleCollider>(go); c.radius = 0.4f; c.height = 0.8f; c.center = new Vector3(0, 0.4f, 0);   // below its eyes (1 m)
             Build.Add<AudioSource>(go);
             NavMeshAgent nav = Build.Add<NavMeshAgent>(go); nav.speed = 2; nav.stoppingDistance = 1;
             LifeformAgent2 a = Act<LifeformAgent2>(go, "Crab", 40, Actor.Faction.WILDLIFE);
@@ -261,6 +261,7 @@ static partial class Prefabs
             Build.Slider("FuelSlider", go.transform);
             Build.Button("CraftButton", go.transform, g.StartResUser, "Start");
             Build.Label("ContainerDesc", go.transform);
+            go.SetActive(false);   // shown when the container is opened
         }, true);
         P("Prefabs/Misc/tooltip", go => { Build.Add<TooltipRotator>(go); Build.Add<TextMesh>(Child(go, "text")); });
         P("Prefabs/Misc/EffectSymbol", go => { Build.Add<Image>(go); Build.Add<EffectSymbol>(go); }, true);

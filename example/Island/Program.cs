@@ -21,6 +21,7 @@ public class Host
         Console.SetOut(output);
         Scenes.RegisterAll();
         Prefabs.RegisterAll();
+        Time.timeScale = 1; Engine.quitRequested = false;   // a new run
         Engine.Start(0);
     }
 
@@ -86,7 +87,7 @@ public class Host
 
     void Hold(KeyCode key, float seconds)
     {
-        Input.SetKey(key, true); Play(seconds); Input.SetKey(key, false);
+        Input.SetKey(key, true); Play(seconds); Input.SetKey(key, false); Play(0);   // the release takes a frame too
     }
 
     // ---- screen: objects by path; "name[i]" is the i-th (from 0) of siblings sharing a name ----
@@ -206,7 +207,7 @@ public class Host
             float yaw = Delta(Mathf.Atan2(fwd.x, fwd.z), Mathf.Atan2(to.x, to.z));
             float pitch = (Mathf.Atan2(to.y, flat) - Mathf.Atan2(fwd.y, new Vector3(fwd.x, 0, fwd.z).magnitude)) * Mathf.Rad2Deg;
             if (flat < 0.3f) yaw = 0;
-            bool aimed = Mathf.Abs(yaw) < 4 && Mathf.Abs(pitch) < 4;
+            bool aimed = Mathf.Abs(yaw) < 4 && (Mathf.Abs(pitch) < 4 || !solid);
             bool seen = Sees(cam, target, player.transform);
             bool near = dist <= Reach && (seen || dist < 1f || !solid);
             settled = near && (aimed || seen) ? settled + 1 : 0;

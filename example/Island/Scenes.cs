@@ -113,7 +113,7 @@ static class Scenes
         At(Obj("Sun", sunParent.transform), 0, 0, -500);
         At(Obj("Moon", Obj("MoonParent", wt).transform), 0, 0, 500);
         var spawns = Obj("Spawns", Obj("CloudSpawner", wt).transform).transform;
-        for (int i = 0; i < 8; i++) At(Obj("Spawn" + i, spawns), -350 + i * 100, 120, -500);
+        for (int i = 0; i < 8; i++) At(Obj("CloudSpawn" + i, spawns), -350 + i * 100, 120, -500);
         var fx = Obj("WeatherFX", wt).transform;
         var rain = Obj("RainFX", Obj("RainParent", fx).transform);
         Add<ParticleSystem>(rain); Add<AudioSource>(rain);
@@ -135,6 +135,8 @@ static class Scenes
         var ground = Obj("Island", scene, "Ground", L("Ground"));
         var dome = Add<SphereCollider>(ground);
         dome.radius = DomeRadius; dome.center = new Vector3(0, IslandTop - DomeRadius, 0);
+        var hill = Add<SphereCollider>(At(Obj("Hill", scene, "Ground", L("Ground")), 56, 0, 139));   // 50 m high on the coast: rare plants grow above 35 m
+        hill.radius = 89; hill.center = new Vector3(0, -39, 0);
         Add<IslandSound>(ground); Add<AudioSource>(ground);
         var nav = Add<BoxCollider>(Obj("WaterNav", scene, null, L("WaterNav")));
         nav.isTrigger = true; nav.center = new Vector3(0, -1, 0); nav.size = new Vector3(3000, 0.2f, 3000);
@@ -147,7 +149,7 @@ static class Scenes
         for (int i = 0; i < 4; i++)
         {
             float a = i * Mathf.PI / 2 + 0.4f;
-            At(Obj("Spawn" + i, ps), Mathf.Cos(a) * r, 0, Mathf.Sin(a) * r);
+            At(Obj("PlayerSpawn" + i, ps), Mathf.Cos(a) * r, 0, Mathf.Sin(a) * r);
         }
 
         Player();
@@ -362,7 +364,7 @@ static class Scenes
         loot.landPrefabs = Arr("Prefabs/World/LandCrate");
         loot.landContentPrefabs = Arr("Prefabs/Items/Stone", "Prefabs/Items/Fiber", "Prefabs/Items/Herb");
         Spawner<SharkSpawner>("SharkSpawner", t, 600, "Prefabs/World/Shark").isStatic = true;
-        var wo = Spawner<WorldObjectSpawner>("WorldObjectSpawner", t, 300, "Prefabs/World/CrabNest", "Prefabs/World/BeeHive", "Prefabs/World/WindPump");
+        var wo = Spawner<WorldObjectSpawner>("WorldObjectSpawner", t, 300, "Prefabs/World/CrabNest", "Prefabs/World/BeeHive", "Prefabs/World/WindPump", "Prefabs/World/Crab");
         wo.stageObjectLists = new List<StagedSpawner.SpawnList> { Stage(1, "Prefabs/World/ItemGenerator", "Prefabs/World/Altar") };
         Spawner<VolcanoSpawner>("VolcanoSpawner", t, 1500, "Prefabs/World/Volcano");
     }

@@ -201,6 +201,7 @@ public class SceneInitializer {
 
         gameState.newPlayer = false;
         gameState.newGame = false;
+        gameState.playerReset = false;
         if (savePlayer) {
             SerialisazionUtil.SaveGame();
         }

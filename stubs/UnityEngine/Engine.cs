@@ -13,6 +13,9 @@ namespace UnityEngine
         public static bool quitRequested;
         internal static readonly List<GameObject> sceneObjects = new List<GameObject>();
         internal static readonly List<Component> liveList = new List<Component>();
+        static readonly List<Component> pendingStart = new List<Component>();
+        static int liveVersion;   // bumped when liveList changes; the per-message receiver lists follow it
+        static readonly Dictionary<string, (int version, Component[] list)> receivers = new Dictionary<string, (int, Component[])>();
         internal static readonly List<(Object obj, float time)> destroyQueue = new List<(Object, float)>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static int assetDepth, sceneIndex = -1, pendingScene = -1;
@@ -34,7 +37,7 @@ namespace UnityEngine
                 foreach (var go in sceneObjects.Where(g => !g.destroyed && g.transform.parent == null).ToList()) DestroyNow(go);
             sceneObjects.Clear(); coroutines.Clear();
             foreach (var c in liveList) c.listed = false;
-            liveList.Clear();
+            liveList.Clear(); liveVersion++;
             destroyQueue.RemoveAll(d => d.obj.destroyed);
             sceneIndex = index;
             building = true;
@@ -61,8 +64,9 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             Time.unscaledTime += frameStep;
             Time.frameCount++;
-            liveList.RemoveAll(c => { if (c.live) return false; c.listed = false; return true; });
-            foreach (var c in liveList.ToList()) if (c is MonoBehaviour && c.live && !c.started) { c.started = true; if (Call(c, "Start") is IEnumerator e) StartCoroutine((MonoBehaviour)c, e); }
+            if (liveList.RemoveAll(c => { if (c.live) return false; c.listed = false; return true; }) > 0) liveVersion++;
+            foreach (var c in pendingStart.ToList()) if (c.live && !c.started) { c.started = true; if (Call(c, "Start") is IEnumerator e) StartCoroutine((MonoBehaviour)c, e); }
+            pendingStart.RemoveAll(c => c.started || c.destroyed);
             fixedAccum += Time.deltaTime;
             float dt = Time.deltaTime;
             while (fixedAccum >= Time.fixedDeltaTime)
@@ -77,7 +81,7 @@ namespace UnityEngine
             foreach (var co in coroutines.ToList()) Step(co);
             coroutines.RemoveAll(co => co.done);
             Broadcast("LateUpdate");
-            foreach (var c in liveList.ToList()) if (c.live && c is IEngineUpdate u) u.EngineUpdate();
+            foreach (var c in Receivers("EngineUpdate")) if (c.live) ((IEngineUpdate)c).EngineUpdate();
             FlushDestroys();
             if (pendingScene >= 0) { int i = pendingScene; pendingScene = -1; LoadScene(i); }
             Input.EndFrame();
@@ -122,8 +126,17 @@ namespace UnityEngine
         }
         static void Broadcast(string name)
         {
-            foreach (var c in liveList.ToList())
-                if (c is MonoBehaviour && c.live && c.started && FindMethod(c.GetType(), name) != null) Call(c, name);
+            foreach (var c in Receivers(name))
+                if (c.live && c.started) Call(c, name);
+        }
+
+        // the live components that take the message ("EngineUpdate": the built-in ones that are ticked)
+        static Component[] Receivers(string name)
+        {
+            if (receivers.TryGetValue(name, out var r) && r.version == liveVersion) return r.list;
+            var list = liveList.Where(c => name == "EngineUpdate" ? c is IEngineUpdate : c is MonoBehaviour && FindMethod(c.GetType(), name) != null).ToArray();
+            receivers[name] = (liveVersion, list);
+            return list;
         }
 
         // ---- life cycle ----
@@ -142,7 +155,8 @@ namespace UnityEngine
             c.live = want;
             if (want)
             {
-                if (!c.listed) { liveList.Add(c); c.listed = true; }
+                if (!c.listed) { liveList.Add(c); c.listed = true; liveVersion++; }
+                if (c is MonoBehaviour && !c.started) pendingStart.Add(c);
                 if (c is MonoBehaviour) Call(c, "OnEnable"); else c.EngineEnable();
             }
             else

@@ -101,6 +101,6 @@ public class Spawner : MonoBehaviour, TimeWarper, Saveable
     public virtual void SetSavedProps(Dictionary<string, object> props)
     {
         float spawnDelay = (float)props["spawnDelay"];
-        nextSpawnTime = spawnDelay;
+        nextSpawnTime = Time.time + spawnDelay;
     }
 }
