@@ -250,7 +250,7 @@ static partial class Prefabs
             Build.Add<ContainerSlot>(go).backgroundSprite = Build.Sprite("slot");
             Build.Label("SlotNum", go.transform);
             Build.Label("Stack", go.transform);
-            Build.Slider("Slider", go.transform);
+            Build.Slider("Slider", go.transform).maxValue = 100;   // an item's health
             Build.Add<Image>(Build.UI("Icon", go.transform));
         }, true);
         P("Prefabs/Misc/ContainerGUI", go => {

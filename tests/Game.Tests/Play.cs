@@ -1,21 +1,32 @@
 // Plays the game through the host as a player would: a fresh save folder, typed commands, the printed screen.
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("ByName", "Game.Tests")]
+
+// The test classes run in the order of their names, so every run plays the same game.
+public class ByName : ITestCollectionOrderer
+{
+    public System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> OrderTestCollections(
+        System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> collections) => collections.OrderBy(c => c.DisplayName);
+}
 
 public sealed class Play : System.IDisposable
 {
     public readonly string Dir;
     readonly StringWriter output = new StringWriter();
     public readonly Host Host;
+    static readonly int Seed = int.Parse(System.Environment.GetEnvironmentVariable("ISLAND_SEED") ?? "3");
 
     // A new host on the given save folder (a fresh one if null), at the splash screen.
     public Play(string dir = null)
     {
         Dir = dir ?? Directory.CreateTempSubdirectory("island").FullName;
         System.Environment.SetEnvironmentVariable("ISLAND_DATA", Dir);
+        UnityEngine.Random.InitState(Seed);   // the same island and the same dice in every run
         Host = new Host(output);
     }
 
