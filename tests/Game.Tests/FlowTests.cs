@@ -1,5 +1,4 @@
-// Jobs 1-3, 22-24, 27 (menus, new game, sleep/save/continue, death, rescue and bounds, in-game menu) played through
-// the host, and the rules under them: the save round trip, the save binder, the rescue chance, the death texts.
+// Jobs 1-3, 22-24, 27 (menus, new game, sleep/save/continue, death, rescue and bounds, in-game menu) and the rules under them.
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -10,6 +9,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
+using DT = Actor.DamageType;
 
 public class FlowTests
 {
@@ -21,10 +21,10 @@ public class FlowTests
     static GameState State => GameController.GetRef().GetGameState();
     static string SaveFile(Play p) => Path.Combine(p.Dir, "save", "gamestate.save");
 
-    // splash, menu, New game, and the intro cutscene over
-    static string Begin(Play p) => p.Do("wait 4", "click " + Menu + "NewGameBtn", "wait 11");
+    // splash, menu, New game, the intro over
+    static string Begin(Play p, string wait = "wait 11") => p.Do("wait 4", "click " + Menu + "NewGameBtn", wait);
 
-    // "count" prints "Name n, Name n": the counts by name
+    // "count" prints "Name n, Name n"
     static Dictionary<string, int> Counts(string printed) => printed.Split('\n')[1].Trim().Split(", ")
         .Select(s => s.Split(' ')).ToDictionary(a => a[0], a => int.Parse(a[1]));
 
@@ -152,7 +152,7 @@ public class FlowTests
         o = p.Do("key Escape", "click " + InGame + "MainMenu/ExitBtn", "wait 0.5", "click " + Menu + "ContinueBtn", "wait 0.5", "show");
         Assert.Contains("Found island save file", o);
         Assert.Equal(name, State.playerName);
-        Assert.Equal(food, Actor.GetFood(), 1.0);   // as saved (the first update after waking takes the sleep's time off)
+        Assert.Equal(food, Actor.GetFood(), 1.0);   // as saved (the first update after waking takes the sleep off)
         Assert.Equal(water, Actor.GetWater(), 1.0);
         Assert.Contains("InvSlot(Clone)[0] [Stick]", o);
         Assert.Contains("InvSlot(Clone)[1] [Stone]", o);
@@ -162,7 +162,7 @@ public class FlowTests
         foreach (var kind in new[] { "Palm", "BananaPlant", "Rock" }) Assert.InRange(after[kind], saved[kind], saved[kind] + 2);   // + spawns come due
         Assert.Contains("BrokenBoat 1", p.Do("count BrokenBoat"));
 
-        Actor.RemoveHealth(5, global::Actor.DamageType.CUT, null, false);   // hurt: no sleeping for a while
+        Actor.RemoveHealth(5, DT.CUT, null, false);   // hurt: no sleeping for a while
         Assert.Contains("You cannot sleep right now!", p.Do("goto Shelter(", "key E", "wait 1.2", "show"));
         Assert.False(SleepPrompt.GetRef().IsActive());
     }
@@ -173,7 +173,9 @@ public class FlowTests
         using var p = new Play();
         Begin(p);
         var name = State.playerName;
-        var o = p.Do("wait 5");   // the story text has faded; swim out to the nearest shark (it roams: follow it until it bites)
+        var o = p.Do("wait 5");   // the story text has faded; swum out near a shark: follow it until it bites
+        var shark = Object.FindObjectsOfType<SharkAgent>().MinBy(s => (s.transform.position - Player.transform.position).sqrMagnitude).transform;
+        Player.transform.position = new Vector3(shark.position.x, -1, shark.position.z) - shark.forward * 4;
         for (int i = 0; i < 4 && Actor.IsAlive(); i++) o += p.Do("goto Shark(") + PlayUntil(p, () => !Actor.IsAlive(), 6);
         o += p.Do("show");
         Assert.False(Actor.IsAlive(), o);
@@ -210,7 +212,7 @@ public class FlowTests
         Assert.Equal(name, State.playerName);
         Assert.False(State.playerReset);   // a later continue leaves the sailor where he was
 
-        GameController.GetRef().debugRescue = true;   // the lucky roll (Job24 rules: day 4 and the chance, see RescueChanceFromSigns)
+        GameController.GetRef().debugRescue = true;   // the lucky roll
         o = PlayUntil(p, s => s.Contains("Rescue game end!"), 25) + p.Do("wait 1", "show");
         Assert.Contains("InfoTextDisplay: Finally, a ship has spotted your signals", o);
         Assert.NotNull(GameObject.Find("CutSceneShip(Clone)"));
@@ -265,12 +267,13 @@ public class FlowTests
     public void SaveRoundTripOfContainersAndPlayerStats()
     {
         using var p = new Play();
-        p.Do("wait 4", "click " + Menu + "NewGameBtn", "wait 0.2");
+        Begin(p, "wait 0.2");
         var chest = Place("Prefabs/Buildings/Chest", Player.transform.position + Vector3.forward * 5);
         var box = chest.GetComponent<Container>();
-        box.AddItemAt(2, Object.Instantiate((GameObject)Resources.Load("Prefabs/Items/Rope")), false);
-        box.AddItemAt(5, Object.Instantiate((GameObject)Resources.Load("Prefabs/Items/Stone")), false);
-        box.AddItemAt(5, Object.Instantiate((GameObject)Resources.Load("Prefabs/Items/Stone")), false);
+        GameObject New(string item) => Object.Instantiate((GameObject)Resources.Load("Prefabs/Items/" + item));
+        box.AddItemAt(2, New("Rope"), false);
+        box.AddItemAt(5, New("Stone"), false);
+        box.AddItemAt(5, New("Stone"), false);
         Actor.SetFood(33); Actor.SetWater(44); Actor.SetFatigue(7); Actor.SetHealth(66);
         Actor.AddBonus(PlayerActor.BOOST_MAXHEALTH, 12f);
         SerialisazionUtil.SaveGame();
@@ -312,7 +315,7 @@ public class FlowTests
     public void RescueChanceFromSigns()
     {
         using var p = new Play();
-        p.Do("wait 4", "click " + Menu + "NewGameBtn", "wait 0.2");
+        Begin(p, "wait 0.2");
         var gc = GameController.GetRef();
         Assert.Equal(0, gc.GetRecueChance());
         var at = Player.transform.position;
@@ -334,15 +337,15 @@ public class FlowTests
     public void DeathCauseTexts()
     {
         using var p = new Play();
-        p.Do("wait 4", "click " + Menu + "NewGameBtn", "wait 0.2");
+        Begin(p, "wait 0.2");
         var name = State.playerName;
         var shark = Object.FindObjectOfType<SharkAgent>().gameObject;
-        var causes = new (global::Actor.DamageType, GameObject, string)[] {
-            (global::Actor.DamageType.HUNGER, null, " ran out of provisions..."),
-            (global::Actor.DamageType.FIRE, null, " played with fire and got burned..."),
-            (global::Actor.DamageType.GENERIC, shark, " was picked apart by the vicious wildlife..."),
-            (global::Actor.DamageType.CURSE, null, " was drawn into the void by dark forces..."),
-            (global::Actor.DamageType.GENERIC, null, " met his end on an unknown island...") };
+        var causes = new (DT, GameObject, string)[] {
+            (DT.HUNGER, null, " ran out of provisions..."),
+            (DT.FIRE, null, " played with fire and got burned..."),
+            (DT.GENERIC, shark, " was picked apart by the vicious wildlife..."),
+            (DT.CURSE, null, " was drawn into the void by dark forces..."),
+            (DT.GENERIC, null, " met his end on an unknown island...") };
         var queue = (List<string>)typeof(TextDisplay).GetField("que", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
             .GetValue(InfoTextDisplay.GetRef());
         Actor.SetInvulnerable(false);

@@ -1,5 +1,5 @@
-// Jobs 4-13 (survival stats, moving, inventory, eating, crafting, building, containers, stations, fires, hitting)
-// played on one island through the host, then the rules they rest on.
+// Jobs 4-13 (stats, moving, inventory, eating, crafting, building, containers, stations, fires, hitting)
+// played on one island, then the rules they rest on.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 
 public class PlayerTests : IClassFixture<PlayerTests.Island>
 {
-    // one new game for all the job tests here; each test starts from a clean state of the player
+    // one new game for all the tests here; each starts from a clean player
     public sealed class Island : System.IDisposable
     {
         public readonly Play P = new Play();
@@ -37,7 +37,7 @@ public class PlayerTests : IClassFixture<PlayerTests.Island>
             .Concat(Object.FindObjectsOfType<ConstructionSite>().Select(c => c.gameObject)).Where(g => g != null))
             Object.Destroy(go);
         put.Clear();
-        // every test starts on the empty beach at the spawn point farthest from the boat, looking along the shore
+        // start at the spawn farthest from the boat, facing along the shore
         var boat = Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name.StartsWith("BrokenBoat"))?.position ?? Vector3.zero;
         var spawn = GameObject.Find("PlayerSpawns").transform.Cast<Transform>().OrderBy(t => -(t.position - boat).sqrMagnitude).First().position;
         Me.transform.position = spawn + Vector3.up * 3;
@@ -54,20 +54,22 @@ public class PlayerTests : IClassFixture<PlayerTests.Island>
     static T Nearest<T>() where T : Component => Object.FindObjectsOfType<T>().OrderBy(t => (t.transform.position - Me.transform.position).sqrMagnitude).First();
     static int Count(string item) => Inv.GetItemCount(item);
 
-    // a world object on the ground a few metres in front of the player (as a finished building or a spawner puts it)
+    // an object on the ground ahead, on a spot freed of loose items (E picks them)
     static readonly List<GameObject> put = new();
     static GameObject Put(string path, float dist = 4, Vector3? dir = null)
     {
         var pl = Me.transform;
         var at = pl.position + (dir ?? pl.forward) * dist + Vector3.up * 50;
         Physics.Raycast(at, Vector3.down, out RaycastHit hit, 100, 1 << LayerMask.NameToLayer("Ground"));
+        foreach (var i in Object.FindObjectsOfType<Item>().Where(i => !i.GetComponentInParent<Container>() && (i.transform.position - hit.point).magnitude < 3))
+            Object.DestroyImmediate(i.gameObject);
         var go = New(path, hit.point);
         go.transform.SetParent(GameController.GetDynamicObjectParentRef());
         put.Add(go);
         return go;
     }
 
-    // shows the screen until the text appears (texts queue and fade)
+    // shows the screen until the text appears
     string Until(string text, float seconds = 10)
     {
         string all = "";
@@ -121,6 +123,7 @@ public class PlayerTests : IClassFixture<PlayerTests.Island>
     [Fact]
     public void InventoryPicksSelectsDropsDragsAndStacks()
     {
+        Put("Prefabs/Items/Stone", 2);
         var shown = p.Do("goto Stone", "key E", "show");
         Assert.Contains("InvLogItem(Clone): Added Stone", shown);
         Assert.Contains(Bag + "[0] [Stone]", shown);
@@ -137,7 +140,7 @@ public class PlayerTests : IClassFixture<PlayerTests.Island>
         shown = p.Do("click " + Bag2 + "[0]", "show");
         Assert.Contains(Bag2 + "[0] [Stone]", shown);
         Assert.DoesNotContain(Bag + "[0] [", shown);
-        Give("Stone", 10);   // the stack at 9 fills to 10, one more goes to a new slot
+        Give("Stone", 10);   // 9 fills to 10, one more to a new slot
         Assert.Equal(10, Box.GetItemCountAt(9));
         int other = Enumerable.Range(0, 21).First(i => i != 9 && Box.GetItemCountAt(i) == 1);
         p.Do("click " + (other < 9 ? Bag + "[" + other : Bag2 + "[" + (other - 9)) + "]", "click " + Bag2 + "[0]");
@@ -204,7 +207,7 @@ public class PlayerTests : IClassFixture<PlayerTests.Island>
         p.Do("click HUD/HUDCanvas/BuildGUI/TabPaneBuildings/Panel/Fireplace", "axis Mouse Y -10 0.5", "axis Mouse Y 1 1.75");   // look 10° down
         var marker = Play.Find<BuildingMarker>();
         Assert.NotNull(marker);
-        // turn until the marker shows green (a free, flat ground spot)
+        // turn until the marker is green (a free flat spot)
         for (int i = 0; i < 54 && marker.GetComponent<MeshRenderer>().material.color.g < 1; i++)
             p.Do(i % 18 == 17 ? "axis Vertical 1 0.6" : "axis Mouse X 2 0.25");   // a step on after each full turn
         p.Do("mouse 0", "wait 0.5");
@@ -221,7 +224,7 @@ public class PlayerTests : IClassFixture<PlayerTests.Island>
         Assert.Contains(20, GameController.GetRef().GetGameState().unlockedPlans.Cast<int>());
     }
 
-    // the open container window's path ("ContainerGUI(Clone)[i]" among the windows of all containers)
+    // the open container window's path
     static string OpenGui()
     {
         var all = GameObject.Find("InventoryGUI").transform.Cast<Transform>().Where(t => t.name == "ContainerGUI(Clone)").ToList();
@@ -332,7 +335,7 @@ public class PlayerTests : IClassFixture<PlayerTests.Island>
         Assert.True(Box.GetItemAt(0).GetComponent<Item>().GetHealth() < 100, "the axe wears");
     }
 
-    // ---- the rules the jobs rest on ----
+    // ---- the rules ----
     static GameObject Far(string path) => New(path, new Vector3(0, 300, 0));
     static GameObject It(string name) => New("Prefabs/Items/" + name, Vector3.zero);
 

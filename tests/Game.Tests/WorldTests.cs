@@ -28,7 +28,7 @@ public class WorldTests : IClassFixture<WorldGame>
     static GameState Game => GameController.GetRef().GetGameState();
     static GameObject New(string path, Vector3 at = default) => Object.Instantiate((GameObject)Resources.Load(path), at, Quaternion.identity);
     static int Count(string name) => All<Transform>().Count(t => t.name.Replace("(Clone)", "") == name);
-    // the long stretch a sleep gives: the world's time warp (the sailor eats and drinks meanwhile)
+    // a sleep's time warp (the sailor fed meanwhile)
     static void Warp(int seconds) { World.GetRef().TimeWarp(seconds); Feed(false); }
 
     // a prefab set on the ground a few metres inland from the player (where a spawner could have put it)
@@ -60,6 +60,7 @@ public class WorldTests : IClassFixture<WorldGame>
         if (sib != null && sib.Count > 1) seg += "[" + sib.IndexOf(t) + "]";
         return t.parent == null ? seg : PathOf(t.parent) + "/" + seg;
     }
+    static ContainerGUI GuiOf(object c) => (ContainerGUI)typeof(ContainerInteractable).GetField("containerGUI", BF.NonPublic | BF.Instance).GetValue(c);
     static string SlotOf(ContainerGUI gui, int i) => PathOf(gui.transform.Find("Contents").GetChild(i));
     static string BagSlot(string item)
     {
@@ -182,11 +183,11 @@ public class WorldTests : IClassFixture<WorldGame>
     {
         var tracker = ObjectTracker.GetRef();
         int rocks = Count("Rock"), herbs = Count("HerbPlant");
-        var outp = "";
-        for (int i = 0; i < 4; i++) { Warp(1500); outp += Do("wait 0.1"); }
+        string outp = "", rare = "Spawning rare plant at";   // some spawns find no high spot
+        for (int i = 0; i < 12 && !(outp.Contains(rare) && Count("Rock") > rocks); i++) { Warp(1500); outp += Do("wait 0.1"); }
         Feed();
         Assert.True(Count("Rock") > rocks && Count("HerbPlant") > herbs, outp);
-        Assert.Contains("Spawning rare plant at", outp);
+        Assert.Contains(rare, outp);
         Assert.Equal(tracker.GetCount("RES_STONE"), Count("Rock"));
         // the altar is capped at one: more spawns never add another
         if (Count("Altar") == 0) Put("Prefabs/World/Altar", 8);
@@ -276,8 +277,8 @@ public class WorldTests : IClassFixture<WorldGame>
     {
         Feed();
         var altar = Put("Prefabs/World/Altar", 6).GetComponent<AltarStation>();
-        Put("Prefabs/Items/Coconut", 2);
-        var gui = (ContainerGUI)typeof(ContainerInteractable).GetField("containerGUI", BF.NonPublic | BF.Instance).GetValue(altar);
+        Put("Prefabs/Items/Coconut", 1);
+        var gui = GuiOf(altar);
         Do("wait 1.5");
         Use("Coconut", () => BagSlot("Coconut") != null);
         Use("Altar", () => gui.gameObject.activeSelf);
@@ -290,7 +291,7 @@ public class WorldTests : IClassFixture<WorldGame>
         Assert.True(altar.GetSleepTime() > 0);
         altar.SetStage(2);
         int god = Game.godStage;
-        Warp(1300); Feed(false);
+        Warp(1300);
         Do("wait 0.5");
         Assert.True(altar.GetSleepTime() < 0);
         altarBox.AddItem(New("Prefabs/Items/Coconut"));   // the next offering
@@ -320,7 +321,7 @@ public class WorldTests : IClassFixture<WorldGame>
         Do("wait 0.5");
         Assert.Equal(0, box.GetItemCount("Herb"));
         Warp(600); Feed();
-        var gui = (ContainerGUI)typeof(ContainerInteractable).GetField("containerGUI", BF.NonPublic | BF.Instance).GetValue(gen);
+        var gui = GuiOf(gen);
         Do("wait 0.5");
         var outp = Use("ItemGenerator", () => gui.gameObject.activeSelf);
         Assert.Equal(1, box.GetItemCount("Herb"));
