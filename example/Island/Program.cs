@@ -46,8 +46,8 @@ public class Host
             switch (a[0])
             {
                 case "wait": Play(F(a[1])); break;
-                case "key": Hold(Key(a[1]), 0); break;
-                case "hold": Hold(Key(a[1]), F(a[2])); break;
+                case "key": Hold(a[1], 0); break;
+                case "hold": Hold(a[1], F(a[2])); break;
                 case "mouse":
                     int b = int.Parse(a[1]);
                     Input.SetMouseButton(b, true); Play(a.Length > 2 ? F(a[2]) : 0); Input.SetMouseButton(b, false);
@@ -85,9 +85,14 @@ public class Host
         for (int i = 0; i < frames && !Engine.quitRequested; i++) Engine.Frame();
     }
 
-    void Hold(KeyCode key, float seconds)
+    // holds the keys joined by '+' together
+    void Hold(string keys, float seconds)
     {
-        Input.SetKey(key, true); Play(seconds); Input.SetKey(key, false); Play(0);   // the release takes a frame too
+        var held = keys.Split('+').Select(Key).ToList();
+        foreach (var k in held) Input.SetKey(k, true);
+        Play(seconds);
+        foreach (var k in held) Input.SetKey(k, false);
+        Play(0);   // the release takes a frame too
     }
 
     // ---- screen: objects by path; "name[i]" is the i-th (from 0) of siblings sharing a name ----

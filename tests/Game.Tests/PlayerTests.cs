@@ -100,14 +100,14 @@ public class PlayerTests : IClassFixture<PlayerTests.Island>
     {
         var pl = Me.transform;
         Vector3 start = pl.position;
-        p.Do("axis Vertical 1 1");
+        p.Do("hold W 2");
         float walked = (pl.position - start).magnitude;
-        Assert.InRange(walked, 3, 6.5f);
+        Assert.InRange(walked, 7, 12);
+        p.Do("hold S 2");
+        Assert.True((pl.position - start).magnitude < 3, "came back");
         float stamina = Me.GetStamina();
-        Input.SetKey(KeyCode.LeftShift, true);
         start = pl.position;
-        p.Do("axis Vertical 1 1");
-        Input.SetKey(KeyCode.LeftShift, false);
+        p.Do("hold LeftShift+W 2");
         Assert.True((pl.position - start).magnitude > walked * 1.4f, "running is faster");
         Assert.True(Me.GetStamina() < stamina - 2, "running drains stamina");
         float y = pl.position.y;
