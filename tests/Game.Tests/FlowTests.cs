@@ -190,6 +190,8 @@ public class FlowTests
         Assert.Equal(new[] { name }, State.deadNames);
         o = p.Do("key Escape", "click " + InGame + "MainMenu/ExitBtn", "wait 0.5", "show");
         Assert.Contains("DeadTextCanvas/DeadTextItem(Clone)/Name: " + name, o);
+        o = p.Do("click " + Menu + "NewGameBtn", "click MainMenu/NewGamePrompt/NoBtn", "show");   // the list is back after No
+        Assert.Contains("DeadTextCanvas/DeadTextItem(Clone)/Name: " + name, o);
     }
 
     [Fact]

@@ -251,6 +251,8 @@ public class PlayerTests : IClassFixture<PlayerTests.Island>
         p.Do("click " + gui + "/Contents/InvSlot(Clone)[5]", "click " + Bag + "[8]");
         Assert.Equal(1, Count("Rope"));
         Assert.Equal(3, chest.GetItemCount("Stone"));
+        p.Do("click " + Bag + "[8]", "click " + gui + "/Contents/InvSlot(Clone)[0]");   // refused: the rope stays in the bag
+        Assert.Same(Box.transform, Box.GetItemAt(8).transform.parent);
         p.Do("axis Vertical 1 0.2");
         Assert.DoesNotContain("ContainerDesc: Chest", p.Do("show"));
         // a loot crate decays and leaves what it holds on the ground

@@ -230,8 +230,8 @@ public class Inventory : MonoBehaviour, ContainerListener {
 					bool success = sourceCont.AddItemAt(index, sourceItem);
 					if(success){
 						dragSource.RemoveItemAt(dragSourceIndex);
+						sourceItem.transform.SetParent(sourceCont.transform);
 					}
-					sourceItem.transform.SetParent(sourceCont.transform);
 
 
 				}

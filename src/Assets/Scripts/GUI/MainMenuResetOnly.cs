@@ -93,6 +93,7 @@ public class MainMenu : MonoBehaviour
     public void DoCloseNGPrompt()
     {
         newGamePrompt.SetActive(false);
+        deadTextGUI.SetActive(true);
     }
 
     void StartGame()
