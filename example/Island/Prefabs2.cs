@@ -113,6 +113,12 @@ static partial class Prefabs
             Track(go, ObjectTracker.KEY_WORLDOBJECTS);
             Save(go, "World", true);
         });
+        P("Prefabs/World/Ghost", go => {   // summoned by the altar's curse: threatens and chases the sailor, flashing the cover
+            AvatarAgent a = Animal<AvatarAgent>(go, "Ghost", 100, 2, 5);
+            a.attackDamage = 10; a.attackDelay = 1.5f; a.aggroByContact = true;
+            a.threatSounds = new[] { Build.Clip("ghost_threat") };
+            Track(go, "Ghost");
+        });
         P("Prefabs/World/Altar", go => {
             Box(go, 2, 1.5f, 2);
             ResourceUser ru = Burner(go, 1, "Coconut", 10, false);
@@ -126,31 +132,22 @@ static partial class Prefabs
             a.description = "Altar"; a.actionTime = 1; a.sleepTimeBase = 300;
             a.stageEffects.Add(Stage(S("Prefabs/Effects/eff_health", 5, 5), S("Prefabs/Items/Herb", 0, 0)));
             a.stageEffects.Add(Stage(S("Prefabs/Effects/eff_boosthealth", 10, 1)));
-            a.stageEffects.Add(Stage(S("Prefabs/Effects/debuff_curse", 1, 10)));
+            a.stageEffects.Add(Stage(S("Prefabs/Effects/debuff_curse", 1, 10), S("Prefabs/World/Ghost", 0, 0)));
             Track(go, "AltarFire");
             Save(go, "World", true);
         });
         P("Prefabs/World/Crab", go => {
-            go.layer = L("Actors");
-            Body(go, 5, true);
-            CapsuleCollider c = Build.Add<CapsuleCollider>(go); c.radius = 0.4f; c.height = 0.8f; c.center = new Vector3(0, 0.4f, 0);   // below its eyes (1 m)
-            Build.Add<AudioSource>(go);
-            NavMeshAgent nav = Build.Add<NavMeshAgent>(go); nav.speed = 2; nav.stoppingDistance = 1;
-            LifeformAgent2 a = Act<LifeformAgent2>(go, "Crab", 40, Actor.Faction.WILDLIFE);
-            a.prefabName = "Crab"; a.walkSpeed = 2; a.runSpeed = 5; a.actionDist = 2;
-            a.attackDamage = 5; a.attackDelay = 1.5f; a.damageType = DT.CUT; a.sightRange = 15; a.aggroByContact = true; a.aggroByDamage = true;
+            LifeformAgent2 a = Animal<LifeformAgent2>(go, "Crab", 40, 2, 5);
+            a.attackDamage = 5; a.attackDelay = 1.5f; a.damageType = DT.CUT; a.aggroByContact = true; a.aggroByDamage = true;
             a.threatSounds = new[] { Build.Clip("crab_threat") }; a.noticeSounds = new[] { Build.Clip("crab_notice") };
             a.attackEffects = new[] { new LifeformAgent2.AttackEffect { effectObject = Get("Prefabs/Effects/debuff_bleeding"), amount = 1, duration = 4 } };
-            GameObject look = Child(go, "lookup");
-            look.layer = 2;
-            Body(look, 1, true);
-            Ball(look, 15, true);
-            Build.Add<ObjectLookup>(look);
-            Build.Add<Animator>(Child(go, "model"));
-            PickupInteractable pu = Build.Add<PickupInteractable>(go);
-            pu.pickupPrefab = Item("RawMeat"); pu.pickupNum = 2; pu.actionTime = 1;
-            Track(go, "Crab");
-            Save(go, "World");
+            Corpse(go);
+        });
+        P("Prefabs/World/Dodo", go => {   // runs from the sailor when he comes near or hits it
+            LifeformAgent2 a = Animal<LifeformAgent2>(go, "Dodo", 30, 2, 6);
+            a.scaredByContact = true; a.scaredByDamage = true;
+            a.noticeSounds = new[] { Build.Clip("dodo_notice") };
+            Corpse(go);
         });
         P("Prefabs/World/Shark", go => {
             go.layer = L("Actors");
@@ -165,6 +162,34 @@ static partial class Prefabs
             Track(go, "Shark");
             Save(go, "World");
         });
+    }
+
+    // an animal of the wildlife: a kinematic body below its eyes (1 m), a NavMeshAgent, its sight (the "lookup" ball) and a model
+    static T Animal<T>(GameObject go, string name, float hp, float walk, float run) where T : LifeformAgent2
+    {
+        go.layer = L("Actors");
+        Body(go, 5, true);
+        CapsuleCollider c = Build.Add<CapsuleCollider>(go); c.radius = 0.4f; c.height = 0.8f; c.center = new Vector3(0, 0.4f, 0);
+        Build.Add<AudioSource>(go);
+        NavMeshAgent nav = Build.Add<NavMeshAgent>(go); nav.speed = walk; nav.stoppingDistance = 1;
+        T a = Act<T>(go, name, hp, Actor.Faction.WILDLIFE);
+        a.prefabName = name; a.walkSpeed = walk; a.runSpeed = run; a.actionDist = 2; a.sightRange = 15;
+        GameObject look = Child(go, "lookup");
+        look.layer = 2;
+        Body(look, 1, true);
+        Ball(look, 15, true);
+        Build.Add<ObjectLookup>(look);
+        Build.Add<Animator>(Child(go, "model"));
+        return a;
+    }
+
+    // a dead animal gives raw meat; tracked and saved under its name
+    static void Corpse(GameObject go)
+    {
+        PickupInteractable pu = Build.Add<PickupInteractable>(go);
+        pu.pickupPrefab = Item("RawMeat"); pu.pickupNum = 2; pu.actionTime = 1;
+        Track(go, go.name);
+        Save(go, "World");
     }
 
     static AltarStation.StageEffect S(string path, float amount, int duration)

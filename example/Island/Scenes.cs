@@ -364,7 +364,7 @@ static class Scenes
         loot.landPrefabs = Arr("Prefabs/World/LandCrate");
         loot.landContentPrefabs = Arr("Prefabs/Items/Stone", "Prefabs/Items/Fiber", "Prefabs/Items/Herb");
         Spawner<SharkSpawner>("SharkSpawner", t, 600, "Prefabs/World/Shark").isStatic = true;
-        var wo = Spawner<WorldObjectSpawner>("WorldObjectSpawner", t, 300, "Prefabs/World/CrabNest", "Prefabs/World/BeeHive", "Prefabs/World/WindPump", "Prefabs/World/Crab");
+        var wo = Spawner<WorldObjectSpawner>("WorldObjectSpawner", t, 300, "Prefabs/World/CrabNest", "Prefabs/World/BeeHive", "Prefabs/World/WindPump", "Prefabs/World/Crab", "Prefabs/World/Dodo");
         wo.stageObjectLists = new List<StagedSpawner.SpawnList> { Stage(1, "Prefabs/World/ItemGenerator", "Prefabs/World/Altar") };
         Spawner<VolcanoSpawner>("VolcanoSpawner", t, 1500, "Prefabs/World/Volcano");
     }

@@ -222,6 +222,21 @@ public class WorldTests : IClassFixture<WorldGame>
         Do("wait 0.5");
         Use("Crab", () => BagSlot("RawMeat") != null);
         Assert.NotNull(BagSlot("RawMeat"));
+        // a dodo in sight runs away from the sailor
+        var dodo = New("Prefabs/World/Dodo", spot).GetComponent<LifeformAgent2>();
+        float d0 = (dodo.transform.position - Player.position).magnitude;
+        Do("wait 3");
+        Assert.Equal("FleeState2", State(dodo));
+        Assert.True((dodo.transform.position - Player.position).magnitude > d0 + 5, "fled");
+        // the altar's ghost threatens and chases him, flashing the cover; two at most
+        var cover = Object.FindObjectOfType<CoverFlashControl>().transform.Find("TunnelVision").GetComponent<RawImage>();
+        var ghost = Enumerable.Range(0, 3).Select(i => New("Prefabs/World/Ghost", spot)).ToList()[0].GetComponent<AvatarAgent>();
+        states.Clear();
+        for (int i = 0; i < 20 && states.LastOrDefault() != "AttackState2"; i++) { Do("wait 0.5"); if (states.LastOrDefault() != State(ghost)) states.Add(State(ghost)); }
+        Assert.Equal(new[] { "ThreatState2", "AttackState2" }, states);
+        Assert.True(cover.enabled && cover.color.a > 0.5f, "the cover flashes");
+        Assert.Equal(2, Count("Ghost"));
+        foreach (var g in All<AvatarAgent>()) Object.Destroy(g.gameObject);
     }
     static string State(LifeformAgent2 a) => typeof(LifeformAgent2).GetField("currentState", BF.NonPublic | BF.Instance).GetValue(a)?.GetType().Name;
 
@@ -299,6 +314,8 @@ public class WorldTests : IClassFixture<WorldGame>
         Assert.Contains("godstage ++!", outp);
         Assert.Equal(god + 1, Game.godStage);
         Assert.NotNull(Player.GetComponentInChildren<CurseEffect>());
+        Assert.Equal(1, Count("Ghost"));   // the curse summons a ghost
+        foreach (var g in All<AvatarAgent>()) Object.Destroy(g.gameObject);
         Feed();
 
         Bag.AddItem(New("Prefabs/Items/BottleMsg"));   // found on the beach
@@ -433,8 +450,11 @@ public class WorldTests : IClassFixture<WorldGame>
     {
         var crab = Put("Prefabs/World/Crab", 60).GetComponent<LifeformAgent2>();
         var nest = Put("Prefabs/World/CrabNest", 62).GetComponent<AIPOI>();
+        var dodo = Put("Prefabs/World/Dodo", 58).GetComponent<LifeformAgent2>();
         Do("wait 2.5");
         Assert.Equal("IdleState2", State(crab));
+        dodo.RemoveHealth(1, Actor.DamageType.CUT, Player.gameObject, false);   // a hit scares it off
+        Assert.Equal("FleeState2", State(dodo));
         Assert.Equal(nest, crab.GetCurrentPOI());   // the nest's scan took it in
         crab.threatTypes.Add(1);
         crab.NotifyyThreat(Player, 2);   // not a threat it knows

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /*
- * Counts its object in the ObjectTracker while it exists, so the spawners can cap each kind
+ * Counts its object in the ObjectTracker while it exists, so the spawners can cap each kind;
+ * one made past its kind's cap is removed
  */
 public class TrackingObject : MonoBehaviour
 {
@@ -11,6 +12,12 @@ public class TrackingObject : MonoBehaviour
 
 	void Awake()
 	{
+		//its kind is at the cap: not kept
+		if (!ObjectTracker.GetRef().CanSpawn(trackingName))
+		{
+			Destroy(gameObject);
+			return;
+		}
 		ObjectTracker.GetRef().Add(trackingName);
 		tracked = true;
 	}
