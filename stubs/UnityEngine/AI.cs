@@ -5,10 +5,10 @@ namespace UnityEngine.AI
 {
     public class NavMeshAgent : Behaviour, IEngineUpdate
     {
-        public float speed = 3.5f, angularSpeed = 120f, acceleration = 8f, stoppingDistance, baseOffset;
-        public bool updateRotation = true, updatePosition = true, autoBraking = true;
+        public float speed = 3.5f, stoppingDistance;
+        public bool updateRotation = true, updatePosition = true;
         [NonSerialized] bool stopped, path;
-        [NonSerialized] Vector3 target, vel;
+        [NonSerialized] Vector3 target;
 
         /// <summary>Setting it is SetDestination; the path is found at once (never pending).</summary>
         public Vector3 destination { get => path ? target : transform.position; set => SetDestination(value); }
@@ -17,32 +17,23 @@ namespace UnityEngine.AI
             this.target = target; path = true;
             return true;
         }
-        public bool isStopped { get => stopped; set { stopped = value; if (value) vel = Vector3.zero; } }
-        public bool hasPath => path;
+        public bool isStopped { get => stopped; set { stopped = value; } }
         public bool pathPending => false;
         public bool isOnNavMesh => isActiveAndEnabled;
-        public Vector3 velocity { get => vel; set => vel = value; }
         /// <summary>Straight-line distance to the destination; 0 without a path.</summary>
         public float remainingDistance => path ? Vector3.Distance(transform.position, target) : 0f;
-
-        public bool Warp(Vector3 newPosition) { transform.position = newPosition; ResetPath(); return true; }
-        public void ResetPath() { path = false; vel = Vector3.zero; }
 
         /// <summary>Each frame: moves speed*deltaTime toward the destination (stopping at stoppingDistance) and faces the way it goes.</summary>
         public void EngineUpdate()
         {
-            vel = Vector3.zero;
             if (!path || stopped || !updatePosition || Time.deltaTime <= 0f) return;
             Vector3 pos = transform.position, to = target - pos;
             float dist = to.magnitude, step = Mathf.Min(speed * Time.deltaTime, dist - stoppingDistance);
             if (step <= 0f) return;
             Vector3 dir = to / dist;
             transform.position = pos + dir * step;
-            vel = dir * (step / Time.deltaTime);
             Vector3 flat = new Vector3(dir.x, 0f, dir.z);
             if (updateRotation && flat.sqrMagnitude > 1e-6f) transform.rotation = Quaternion.LookRotation(flat);
         }
-
-        protected internal override void EngineDisable() => vel = Vector3.zero;
     }
 }

@@ -9,12 +9,9 @@ namespace UnityEngine
         [Serializable]
         class Binding { public string trigger, message; public float delay; }
 
-        public float speed = 1f;
         List<Binding> bindings = new List<Binding>();              // copied by Instantiate: a prefab's bindings hold for its clones
         [NonSerialized] Dictionary<string, float> values = new Dictionary<string, float>();
         [NonSerialized] List<(string message, float time)> pending = new List<(string, float)>();
-        /// <summary>The triggers set so far, oldest first (for the host and tests).</summary>
-        [NonSerialized] public List<string> triggers = new List<string>();
 
         /// <summary>Host-facing: after SetTrigger(trigger), `delay` seconds of scaled time later the message is sent to
         /// this Animator's GameObject (DontRequireReceiver), as the animation event of the trigger's clip would be.</summary>
@@ -23,18 +20,10 @@ namespace UnityEngine
 
         public void SetTrigger(string name)
         {
-            triggers.Add(name);
-            if (triggers.Count > 100) triggers.RemoveAt(0);
             foreach (var b in bindings)
                 if (b.trigger == name) pending.Add((b.message, Time.time + b.delay));
         }
-        public void ResetTrigger(string name) { }
         public void SetBool(string name, bool value) => values[name] = value ? 1f : 0f;
-        public bool GetBool(string name) => values.TryGetValue(name, out var v) && v != 0f;
-        public void SetFloat(string name, float value) => values[name] = value;
-        public float GetFloat(string name) => values.TryGetValue(name, out var v) ? v : 0f;
-        public void SetInteger(string name, int value) => values[name] = value;
-        public int GetInteger(string name) => (int)GetFloat(name);
 
         public void EngineUpdate()
         {

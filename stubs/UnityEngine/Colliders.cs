@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         public bool isTrigger;
         public bool enabled { get => enabledSelf; set => enabledSelf = value; }
-        public Rigidbody attachedRigidbody => indexed ? rb : GetComponentInParent<Rigidbody>();
         public Bounds bounds { get { Refresh(); return new Bounds((min + max) * 0.5f, max - min); } }
 
         [NonSerialized] internal bool indexed, big, pend;

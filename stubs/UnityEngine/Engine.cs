@@ -62,7 +62,6 @@ namespace UnityEngine
             Time.unscaledDeltaTime = frameStep;
             Time.deltaTime = frameStep * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.unscaledTime += frameStep;
             Time.frameCount++;
             if (liveList.RemoveAll(c => { if (c.live) return false; c.listed = false; return true; }) > 0) liveVersion++;
             foreach (var c in pendingStart.ToList()) if (c.live && !c.started) { c.started = true; if (Call(c, "Start") is IEnumerator e) StartCoroutine((MonoBehaviour)c, e); }
@@ -384,7 +383,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float time, deltaTime, unscaledDeltaTime, unscaledTime, timeScale = 1f, fixedDeltaTime = 0.02f;
+        public static float time, deltaTime, unscaledDeltaTime, timeScale = 1f, fixedDeltaTime = 0.02f;
         public static int frameCount;
     }
 }
@@ -394,8 +393,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public int buildIndex { get; internal set; }
-        public string name => "Scene" + buildIndex;
-        public bool IsValid() => buildIndex >= 0;
     }
 
     public static class SceneManager
@@ -410,7 +407,5 @@ namespace UnityEngine
 {
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone => UnityEngine.Engine.pendingScene < 0;
-        public float progress => isDone ? 1f : 0.9f;
     }
 }

@@ -3,7 +3,5 @@ namespace UnityStandardAssets.ImageEffects
 {
     public class BlurOptimized : UnityEngine.MonoBehaviour
     {
-        public int downsample = 1, blurIterations = 2;
-        public float blurSize = 3f;
     }
 }
