@@ -21,7 +21,7 @@ public class Host
         Console.SetOut(output);
         Scenes.RegisterAll();
         Prefabs.RegisterAll();
-        Time.timeScale = 1; Engine.quitRequested = false;   // a new run
+        Time.timeScale = 1; Time.time = 0; Engine.quitRequested = false;   // a new run
         Engine.Start(0);
     }
 

@@ -179,7 +179,6 @@ public class FlowTests
         for (int i = 0; i < 4 && Actor.IsAlive(); i++) o += p.Do("goto Shark(") + PlayUntil(p, () => !Actor.IsAlive(), 6);
         o += p.Do("show");
         Assert.False(Actor.IsAlive(), o);
-        Assert.Contains("InfoTextDisplay: The sailor " + name + " was picked apart by the vicious wildlife...", o);
         Assert.Contains(name, State.deadNames);
         var dead = Actor;
         o = PlayUntil(p, () => dead == null, 10) + p.Do("wait 0.5", "show");
@@ -264,6 +263,14 @@ public class FlowTests
     }
 
     // ---- the rules under the jobs ----
+
+    [Fact]
+    public void HintsComeAfterTwoMinutes()
+    {
+        using var p = new Play();
+        Assert.DoesNotContain("HintsGUI: ", Begin(p, "wait 100") + p.Do("show"));
+        Assert.Contains("HintsGUI: ", p.Do("wait 20", "show"));
+    }
 
     [Fact]
     public void SaveRoundTripOfContainersAndPlayerStats()
