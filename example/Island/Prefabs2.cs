@@ -177,7 +177,7 @@ static partial class Prefabs
         GameObject look = Child(go, "lookup");
         look.layer = 2;
         Body(look, 1, true);
-        Ball(look, 15, true);
+        Ball(look, a.sightRange, true);
         Build.Add<ObjectLookup>(look);
         Build.Add<Animator>(Child(go, "model"));
         return a;
