@@ -23,7 +23,7 @@ public class CurseEffect : DamageEffect
     {
         base.ApplyEffect();
 
-        PlayerActor pAct = (PlayerActor)actor;
+        PlayerActor pAct = actor as PlayerActor;
         if (pAct != null)
         {
             pAct.AddFatigue(Time.deltaTime);

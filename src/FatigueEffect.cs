@@ -4,7 +4,7 @@ public class FatigueEffect : ActorEffect
 {
     protected override void ApplyEffect()
     {
-        PlayerActor player = (PlayerActor)actor;
+        PlayerActor player = actor as PlayerActor;
         if (player == null)
         {
             return;

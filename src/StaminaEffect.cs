@@ -3,7 +3,7 @@ using UnityEngine;
 public class StaminaEffect : ActorEffect {
     protected override void ApplyEffect()
     {
-        PlayerActor player = (PlayerActor)actor;
+        PlayerActor player = actor as PlayerActor;
         if (player == null)
         {
             return;

@@ -5,7 +5,7 @@ public class WaterEffect : ActorEffect
 
     protected override void ApplyEffect()
     {
-        PlayerActor player = (PlayerActor)actor;
+        PlayerActor player = actor as PlayerActor;
         if (player == null)
         {
             return;

@@ -434,6 +434,7 @@ public class SaveInfoControl : MonoBehaviour {
                 List<GameObject> containedItems = container.GetItemsAt(i);
                 if (containedItems == null) {
                     Debug.Log("items null on "+gameObject);
+                    continue;
                 }
                 for (int j = 0; j < containedItems.Count; j++) {
                     GameObject itemObject = containedItems[j];
@@ -465,7 +466,7 @@ public class SaveInfoControl : MonoBehaviour {
         this.transform.rotation = newRot;
 
         //restore to container
-        Container container = GetComponentInChildren<Container>();
+        Container container = GetComponentInChildren<Container>(true);
         if (container != null) {
             List<SaveInfo> items = (List<SaveInfo>)si.props["items"];
             if (items != null) {
@@ -474,7 +475,7 @@ public class SaveInfoControl : MonoBehaviour {
                     SaveInfo it = items[i];
                     int pos_ = positions[i];
                     GameObject item = SaveInfoUtil.Create(it);
-                    container.AddItemAt(pos_, item,false);
+                    if (item != null) container.AddItemAt(pos_, item,false);
                 }
             }            
         }
@@ -489,6 +490,7 @@ public class SaveInfoUtil {
         GameObject prefab = (GameObject)Resources.Load(prefabDir);
         if (prefab == null) {
             Debug.LogError("prefab null for dir: "+ prefabDir);
+            return null;
         }
         GameObject go = GameObject.Instantiate(prefab);
         SaveInfoControl siControl = go.GetComponent<SaveInfoControl>();
@@ -643,10 +645,11 @@ public class SerialisazionUtil {
     }
 
     private static void WriteFile(String saveFile, GameState save) {
-        FileStream file = File.Open(saveFile, FileMode.Create);
-        System.Runtime.Serialization.IFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-        formatter.Serialize(file, save);
-        file.Close();
+        using (FileStream file = File.Open(saveFile, FileMode.Create)) {
+            System.Runtime.Serialization.IFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            formatter.Serialize(file, save);
+            file.Close();
+        }
     }
     
     public static GameState LoadGame() {

@@ -138,12 +138,12 @@ public class ResourceUser : MonoBehaviour, Saveable
 
 	public void SetSavedProps (Dictionary<string, object> props)
 	{
+		float res = (float)props ["resources"];
+		SetResources (res);
 		bool act = (bool)props ["active"];
 		if (act) {
 			Activate ();
 		}
-		float res = (float)props ["resources"];
-		SetResources (res);
 
 	}
 

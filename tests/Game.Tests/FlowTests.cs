@@ -253,7 +253,12 @@ public class FlowTests
         o = p.Do("show");
         Assert.False(PlayerBuildControls.GetRef().GUIVisible());
         Assert.DoesNotContain(InGame, o);
-        Assert.DoesNotContain("StatusGUI", p.Do("key F11", "show"));
+        var hud = GUIControls.GetRef().gameObject;   // the HUD set up again, now without the FPS counter that took itself away
+        Object.DestroyImmediate(GUIControls.GetRef());
+        hud.AddComponent<GUIControls>();
+        o = p.Do("key F11", "show");
+        Assert.DoesNotContain("StatusGUI", o);
+        Assert.DoesNotContain("Crosshair", o);
         Assert.Contains("StatusGUI", p.Do("key F11", "show"));
         p.Do("key F12");
         Assert.Single(Directory.GetFiles(Path.Combine(p.Dir, "save"), "screenshot_*.png"));
@@ -283,6 +288,10 @@ public class FlowTests
         box.AddItemAt(2, New("Rope"), false);
         box.AddItemAt(5, New("Stone"), false);
         box.AddItemAt(5, New("Stone"), false);
+        var fire = Place("Prefabs/Buildings/Fireplace", Player.transform.position + Vector3.right * 5).GetComponent<ResourceUser>();
+        fire.GetComponent<Container>().AddItemAt(0, New("Stick"), false);
+        fire.Activate();
+        p.Do("wait 0.1");   // lit: the stick is burning
         Actor.SetFood(33); Actor.SetWater(44); Actor.SetFatigue(7); Actor.SetHealth(66);
         Actor.AddBonus(PlayerActor.BOOST_MAXHEALTH, 12f);
         SerialisazionUtil.SaveGame();
@@ -294,6 +303,12 @@ public class FlowTests
         Assert.Equal("Rope", copy.GetItemAt(2).GetComponent<Item>().itemName);
         Assert.Equal(2, copy.GetItemCountAt(5));
         Assert.Equal(3, Enumerable.Range(0, copy.GetSlotCount()).Sum(copy.GetItemCountAt));
+        var shut = Place("Prefabs/Buildings/Chest", Player.transform.position - Vector3.forward * 5);
+        shut.SetActive(false);   // restored while inactive: the items go in all the same
+        shut.GetComponent<SaveInfoControl>().SetSaveInfo(chestInfo);
+        Assert.Equal(2, shut.GetComponent<Container>().GetItemCountAt(5));
+        var fireInfo = saved.island.dynamicObjects.Single(s => (string)s.props["prefabName"] == "Buildings/Fireplace");
+        Assert.True(SaveInfoUtil.Create(fireInfo).GetComponent<ResourceUser>().IsActive());   // still burning
 
         Actor.SetFood(1); Actor.SetWater(1); Actor.SetFatigue(1); Actor.SetStats(new Hashtable());
         Player.GetComponent<SaveInfoControl>().SetSaveInfo(saved.player);

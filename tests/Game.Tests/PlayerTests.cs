@@ -217,8 +217,10 @@ public class PlayerTests : IClassFixture<PlayerTests.Island>
         Assert.Equal(3, Count("Stone"));
         p.Do("goto FireplaceCS", "key E", "wait 3");
         Assert.True(site.GetResources().Sum() >= 3);
+        float water = Me.GetWater();
         p.Do("key E", "wait 3", "key E", "wait 3");
         Assert.True(site == null, "the site is done");
+        Assert.True(Me.GetWater() < water - 1, "the last 45 s of building warped the sailor's thirst too");
         Assert.Matches(@"\bFireplace [1-9]", p.Do("count Fireplace"));
         Assert.Contains(40, GameController.GetRef().GetGameState().usedPlans.Cast<int>());
         Assert.Contains(20, GameController.GetRef().GetGameState().unlockedPlans.Cast<int>());
@@ -340,6 +342,8 @@ public class PlayerTests : IClassFixture<PlayerTests.Island>
     public void ContainerStacksChecksAndRemovesAcrossSlots()
     {
         var c = Far("Prefabs/World/LandCrate").GetComponent<Container>();   // 4 slots
+        var events = new Events();
+        c.RegisterListener(events);
         for (int i = 0; i < 12; i++) Assert.True(c.AddItem(It("Stone")));
         Assert.Equal(10, c.GetItemCountAt(0)); Assert.Equal(2, c.GetItemCountAt(1));
         Assert.False(c.CanAddAt("Stone", 0)); Assert.True(c.CanAddAt("Stone", 1));
@@ -350,8 +354,11 @@ public class PlayerTests : IClassFixture<PlayerTests.Island>
         c.RemoveAndDestroyItems("Stone", 11);
         Assert.Equal(0, c.GetItemCountAt(0)); Assert.Equal(1, c.GetItemCountAt(1));
         Assert.Equal(1, c.GetItemCount("Stone"));
+        Assert.Equal(new[] { Container.CE_ADD, Container.CE_REMOVE }, events.Distinct());   // listeners tell them apart
         Object.Destroy(c.gameObject);
     }
+
+    sealed class Events : List<int>, ContainerListener { public void ContainerEvent(int type, int index) => Add(type); }
 
     [Fact]
     public void PlansUnlockOnlyWhenAllPrereqsAreUsed()
@@ -407,6 +414,12 @@ public class PlayerTests : IClassFixture<PlayerTests.Island>
         Assert.True(m.IsValidSpot(sea)); Assert.False(m.IsValidSpot(top));
         m.transform.rotation = Quaternion.Euler(30, 0, 0);   // steeper than maxAngle 20
         Assert.False(m.IsValidSpot(sea));
+        m.buildingType = BuildingMarker.BuildingType.GRASS;
+        m.transform.rotation = Quaternion.identity;
+        var rock = Far("Prefabs/World/Rock");   // something in the way
+        p.Do("wait 0.1");
+        Assert.False(m.IsValidSpot(top));
+        Object.Destroy(rock);
         Object.Destroy(m.gameObject);
     }
 

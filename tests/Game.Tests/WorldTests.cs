@@ -102,6 +102,17 @@ public class WorldTests : IClassFixture<WorldGame>
         Assert.True(Fruit() > fruit0, "no fruit grew");
         Assert.True(Seeded(), "no plant seeded");
         Assert.True(Withered() > 0 && Count("Fiber") > fiber0, "no plant withered into fiber");
+        // a bee hive set down late in the game boosts what is around it once, then again ten seconds later
+        var hives = All<PlantGrowthBoost>();
+        var lone = All<PlantFruitSpawn>().First(f => f.IsGrowing() && hives.All(h => (h.transform.position - f.transform.position).magnitude > 40));
+        var hive = New("Prefabs/World/BeeHive", new Vector3(0, 300, 0));
+        Do("wait 0.05");   // its first boost, with no plant around
+        hive.transform.position = lone.transform.position + Vector3.right * 3;
+        Do("wait 1");
+        float delay = lone.GetGrowDelay();
+        lone.TimeWarp(10);
+        Assert.Equal(delay - 5, lone.GetGrowDelay(), 2);   // unboosted: half speed
+        Object.Destroy(hive);
     }
 
     [Fact]
@@ -112,7 +123,7 @@ public class WorldTests : IClassFixture<WorldGame>
         float water0 = Stats.GetWater();
         Do("wait 1", "goto WindPump", "key E", "wait 1.5");   // nearly empty: nothing to drink
         Assert.True(pump.GetFill() < 40 && Stats.GetWater() <= water0);
-        Warp(1200);
+        Warp(1800);   // 0.05 a second, as it fills by itself
         Feed(); Stats.RemoveWater(50);
         Do("wait 1.5");
         float fill = pump.GetFill(), water = Stats.GetWater();
@@ -210,7 +221,7 @@ public class WorldTests : IClassFixture<WorldGame>
             if (Physics.Raycast(spot + Vector3.up, pl - spot, out RaycastHit s, 50, 1 | 1 << 8 | 1 << 9) && s.collider.name == "Player") break;
         }
         var crab = New("Prefabs/World/Crab", spot).GetComponent<LifeformAgent2>();
-        crab.sightThruObjects = true;   // no plant that grew in between hides the sailor
+        crab.sightThruObjects = true;   // no plant that grew in between hides the sailor (so for the dodo and the ghost)
         float h0 = Stats.GetHealth();
         var states = new List<string>();
         for (int i = 0; i < 30 && Stats.GetHealth() > h0 - 5; i++) { Do("wait 0.5"); if (states.LastOrDefault() != State(crab)) states.Add(State(crab)); }
@@ -222,6 +233,7 @@ public class WorldTests : IClassFixture<WorldGame>
         Assert.NotNull(BagSlot("RawMeat"));
         // a dodo in sight runs away from the sailor
         var dodo = New("Prefabs/World/Dodo", spot).GetComponent<LifeformAgent2>();
+        dodo.sightThruObjects = true;
         float d0 = (dodo.transform.position - Player.position).magnitude;
         Do("wait 3");
         Assert.Equal("FleeState2", State(dodo));
@@ -229,6 +241,7 @@ public class WorldTests : IClassFixture<WorldGame>
         // the altar's ghost threatens and chases him, flashing the cover; two at most
         var cover = Object.FindObjectOfType<CoverFlashControl>().transform.Find("TunnelVision").GetComponent<RawImage>();
         var ghost = Enumerable.Range(0, 3).Select(i => New("Prefabs/World/Ghost", spot)).ToList()[0].GetComponent<AvatarAgent>();
+        ghost.sightThruObjects = true;
         states.Clear();
         for (int i = 0; i < 20 && states.LastOrDefault() != "AttackState2"; i++) { Do("wait 0.5"); if (states.LastOrDefault() != State(ghost)) states.Add(State(ghost)); }
         Assert.Equal(new[] { "ThreatState2", "AttackState2" }, states);
@@ -283,6 +296,12 @@ public class WorldTests : IClassFixture<WorldGame>
         Assert.True(Stats.GetHealth() >= h - 0.5f, "the water put it out");
         wc.DoWeatherChange(WC.WEATHER_CLEAR);
         Feed();
+        var crab = Put("Prefabs/World/Crab", 60).GetComponent<Actor>();   // the sailor's effects on an animal: nothing, and they end
+        foreach (var e in new[] { "eff_water", "eff_stamina", "eff_food", "eff_fatigue" })
+            crab.ApplyEffect((GameObject)Resources.Load("Prefabs/Effects/" + e), 2, 5);
+        Do("wait 3");
+        Assert.Empty(crab.GetComponentsInChildren<ActorEffect>());
+        Object.Destroy(crab.gameObject);
     }
 
     [Fact]

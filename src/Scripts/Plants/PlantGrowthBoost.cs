@@ -17,7 +17,7 @@ public class PlantGrowthBoost : MonoBehaviour
     {
 	if(Time.time > nextUpdateTime)
         {
-            nextUpdateTime += 10;
+            nextUpdateTime = Time.time + 10;
             List<GameObject> touchPlants = lookup.GetObjectsInRadius();
             for (int i = 0; i < touchPlants.Count; i++)
             {

@@ -120,7 +120,7 @@ public class BuildingMarker : MonoBehaviour {
         bool isGround = other.gameObject.layer == LayerMask.NameToLayer("Ground");
         bool isWater = other.gameObject.layer == LayerMask.NameToLayer("Water");
 
-        if (buildingType == BuildingType.GROUND || buildingType == BuildingType.SAND)
+        if (buildingType == BuildingType.GROUND || buildingType == BuildingType.SAND || buildingType == BuildingType.GRASS)
         {
             if (other.tag == null || !isGround)
             {

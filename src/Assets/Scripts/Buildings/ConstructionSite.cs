@@ -122,7 +122,7 @@ public class ConstructionSite : Interactable, Saveable
         }
 
         csAudio.PlayOneShot(buildSound);
-        StartCoroutine(World.GetRef().TimeWarpAsync(15 * addCount));
+        World.GetRef().StartCoroutine(World.GetRef().TimeWarpAsync(15 * addCount));
         
         bool isComplete = true;
         for (int i = 0; i < resNeeded.Length; i++)

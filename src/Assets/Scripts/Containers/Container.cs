@@ -5,7 +5,7 @@ using System;
 // this class holds items
 public class Container : MonoBehaviour {
     public const int CE_ADD = 0;
-    public const int CE_REMOVE = 0;
+    public const int CE_REMOVE = 1;
 
     public int count;
     private List<GameObject>[] contents;

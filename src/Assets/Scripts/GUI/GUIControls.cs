@@ -39,9 +39,9 @@ public class GUIControls : MonoBehaviour
         noteMenu = notesMenu.GetComponent<NoteMenu>();
 
         gameInfoGUI = FindObjectOfType<GameInfoGUI>().gameObject;
-        fpsGUI = FindObjectOfType<FPSCounter>().gameObject;
-        hintsGUI = FindObjectOfType<HintsGUI>().gameObject;
-        debugTrackerGUI = FindObjectOfType<DebugTracker>().gameObject;
+        fpsGUI = FindObjectOfType<FPSCounter>()?.gameObject;
+        hintsGUI = FindObjectOfType<HintsGUI>()?.gameObject;
+        debugTrackerGUI = FindObjectOfType<DebugTracker>()?.gameObject;
         staticGUI = GameObject.Find("StaticElements");
 
         HideAllMenus();
