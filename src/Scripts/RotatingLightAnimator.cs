@@ -53,7 +53,7 @@ public class RotatingLightAnimator : MonoBehaviour {
 		Vector3 rot = new Vector3(0.0f,Time.deltaTime*rotSpeed,0.0f);
 		t.Rotate (rot);
 		Vector3 upPos = t.localPosition;
-		upPos.y = Mathf.Sin (Time.time) * amp*ampSpeed;
+		upPos.y = Mathf.Sin (Time.time*ampSpeed) * amp;
 		t.localPosition = upPos;
 
 	}

@@ -137,10 +137,10 @@ public class WaterInteractable : Interactable, TimeWarper, Saveable
 
 	public void TimeWarp (int sec)
 	{
-		if (!collectStarted || !hasSkySight) {
+		if (!collectStarted) {
 			return;
 		}
-		float drop = sec * 0.02f;
+		float drop = fillByRain && hasSkySight ? sec * 0.02f : 0;
 		if (fillByRain && WeatherController.GetRef ().raining) {
 			drop*=1.3f;
 		}

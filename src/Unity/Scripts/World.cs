@@ -131,7 +131,7 @@ public class World : MonoBehaviour, Saveable {
 
 		for (int i=0; i<list.Count; i++) {
 			TimeWarper w = list[i];
-			if (w != null) {
+			if ((w as Object) != null) {
 				warpers.Add(w);
 			}
 		}

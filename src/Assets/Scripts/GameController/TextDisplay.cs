@@ -30,7 +30,7 @@ public class TextDisplay : MonoBehaviour
 
 	public void DisplayText(string s)
 	{ 
-		if (que.Contains(s) || (text.enabled && text.text.Equals(s)))
+		if (que.Contains(s) || (text.enabled && text.text.Equals(s.Replace("<BR>", "\r\n"))))
 			return;
 
 		

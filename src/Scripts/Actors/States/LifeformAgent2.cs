@@ -195,7 +195,7 @@ public class LifeformAgent2 : Actor {
         currentState.UpdateState();
 
         //anim
-        float curSpeed = navAgent.speed;
+        float curSpeed = navAgent.velocity.magnitude;
         if(navAgent.isStopped) {
             curSpeed = 0;
         }

@@ -29,7 +29,7 @@ public class Spawner : MonoBehaviour, TimeWarper, Saveable
 
     protected virtual void Init()
     {
-        int defaultLayer = LayerMask.NameToLayer("Default");
+        int defaultLayer = 1 << LayerMask.NameToLayer("Default");
         int waterLayer = 1 << LayerMask.NameToLayer("Water");
         int groundLayer = 1 << LayerMask.NameToLayer("Ground");
         int actorsLayer = 1 << LayerMask.NameToLayer("Actors");
