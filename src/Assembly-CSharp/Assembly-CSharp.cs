@@ -648,7 +648,6 @@ public class SerialisazionUtil {
         using (FileStream file = File.Open(saveFile, FileMode.Create)) {
             System.Runtime.Serialization.IFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
             formatter.Serialize(file, save);
-            file.Close();
         }
     }
     
