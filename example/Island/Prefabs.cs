@@ -1,6 +1,6 @@
 // The prefabs and resources the scripts load with Resources.Load, and the kinds the scene's spawners list, built as
 // the game's prefabs would be (components, child objects, layers, fields). Art (effects, decals, sounds, sprites)
-// is a blank placeholder. Prefabs2.cs holds the world objects, buildings and UI prefabs.
+// is a blank placeholder. WorldPrefabs.cs holds the world objects, buildings and UI prefabs.
 using System;
 using UnityEngine;
 using DT = Actor.DamageType;
