@@ -195,7 +195,7 @@ public class Actor : MonoBehaviour, Saveable
             effPos = effectPos;
         }
         Debug.LogWarning("apply effect type: " + effectPrefab + " on " + gameObject);
-        GameObject newEffect = (GameObject)Instantiate(effectPrefab, effPos.position, Quaternion.identity);
+        GameObject newEffect = Instantiate(effectPrefab, effPos.position, Quaternion.identity);
 
         e = newEffect.GetComponent<ActorEffect>();
         e.Init(duration, amount, this);

@@ -50,7 +50,7 @@ public class ResourceActor : Actor {
 
 			for (int j = 0; j < count; j++) {
 				Vector3 dropPos = transform.position + Vector3.up * 2 + Random.insideUnitSphere;
-				GameObject dropGO = GameObject.Instantiate (dif.itemObject, dropPos, Random.rotation) as GameObject;
+				GameObject dropGO = GameObject.Instantiate (dif.itemObject, dropPos, Random.rotation);
 				//move them to dynamic object list, so they will be active on bunker
 				dropGO.transform.SetParent (GameController.GetDynamicObjectParentRef ());
 			}

@@ -30,7 +30,7 @@ public class ResourceUserStation : ContainerInteractable, ContainerChecker, ResU
 
 		GameObject containerGUIprefab = Resources.Load ("Prefabs/Misc/ContainerGUI") as GameObject;
 		GameObject hud = GameObject.Find ("HUD").transform.Find ("HUDCanvas").Find ("InventoryGUI").gameObject;
-		GameObject contGUIGO = GameObject.Instantiate (containerGUIprefab, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject contGUIGO = GameObject.Instantiate (containerGUIprefab, Vector3.zero, Quaternion.identity);
 		contGUIGO.transform.SetParent (hud.transform, false);
 		contGUIGO.transform.localPosition = new Vector3 (260.0f, -100.0f, 0.0f);
 		containerGUI = contGUIGO.GetComponent<ContainerGUI> ();

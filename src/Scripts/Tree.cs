@@ -17,7 +17,7 @@ public class Tree : Plant
 	public override void Die ()
 	{
 		base.Die ();
-		GameObject treeDead = GameObject.Instantiate (treeDeadPrefab, transform.position, transform.rotation) as GameObject;
+		GameObject treeDead = GameObject.Instantiate (treeDeadPrefab, transform.position, transform.rotation);
 
 		treeDead.transform.SetParent (GameController.GetDynamicObjectParentRef ());
 

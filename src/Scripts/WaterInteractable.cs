@@ -225,7 +225,7 @@ public class WaterInteractable : Interactable, TimeWarper, Saveable
 			user.GetComponent<AudioSource> ().PlayOneShot (collectSound);
 		} else if (currentAction == 1) {
 			Inventory inv = user.GetComponent<Inventory> ();
-			GameObject bottlePrefab = Instantiate (waterBottlePrefab, user.transform.position, Quaternion.identity) as GameObject;
+			GameObject bottlePrefab = Instantiate (waterBottlePrefab, user.transform.position, Quaternion.identity);
 			bool success = inv.AddItem (bottlePrefab);
 			if (!success) {
 				Destroy (bottlePrefab);

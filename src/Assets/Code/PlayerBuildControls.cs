@@ -158,7 +158,7 @@ public class PlayerBuildControls : MonoBehaviour {
 		if (FindAndRemoveResources ()) {
 
 			GameObject newItem = 
-				(GameObject)Instantiate(itemPrefab, transform.position, Quaternion.identity);
+				Instantiate(itemPrefab, transform.position, Quaternion.identity);
 			Inventory inv = GetComponent<Inventory>();
 			bool result = inv.AddItem(newItem);
 			if(!result) {
@@ -266,7 +266,7 @@ public class PlayerBuildControls : MonoBehaviour {
 				(GameObject)Resources.Load ("Prefabs/Vehicles/" + name + "BM");
 		}
 
-		marker = (GameObject)Instantiate(prefab, transform.position, transform.rotation);
+		marker = Instantiate(prefab, transform.position, transform.rotation);
 
 		string[] resTypes = CraftPlanResource.GetResTypes (type);
 		craftingResTypes = new string[]{ resTypes[0] };
@@ -283,7 +283,7 @@ public class PlayerBuildControls : MonoBehaviour {
 		
 		if(hasResources) {
 			GameObject newConstruct = 
-				(GameObject)Instantiate(marker.GetBuildingPrefab(),
+				Instantiate(marker.GetBuildingPrefab(),
 				                                   marker.gameObject.transform.position, 
 				                                   marker.gameObject.transform.rotation);
 			ConstructionSite newSite = 

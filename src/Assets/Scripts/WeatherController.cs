@@ -270,7 +270,7 @@ public class WeatherController : MonoBehaviour, TimeWarper {
 			}			
 			
 			int type = Random.Range(0, cloudPrefabs.Length);
-			GameObject cloudGO = (GameObject)Instantiate(cloudPrefabs[type], cloudSpawns[spawnIndex].position, cloudSpawns[spawnIndex].rotation);
+			GameObject cloudGO = Instantiate(cloudPrefabs[type], cloudSpawns[spawnIndex].position, cloudSpawns[spawnIndex].rotation);
 			cloudGO.transform.parent = cloudParent;
 			if (currentWeatherState > WEATHER_CLEAR && Time.time < rainEndTime) {
 				Cloud c = cloudGO.GetComponent<Cloud>();
@@ -313,7 +313,7 @@ public class WeatherController : MonoBehaviour, TimeWarper {
 		
 		thunderAudio.PlayOneShot(thunderSounds[Random.Range(0, thunderSounds.Length)]);
 
-		GameObject lg = (GameObject)Instantiate(lightningPrefab, target.position+Vector3.up*150, Quaternion.identity);
+		GameObject lg = Instantiate(lightningPrefab, target.position+Vector3.up*150, Quaternion.identity);
 		Lightning l = lg.GetComponent<Lightning>();
 		l.StrikeTarget(target); 
 	}

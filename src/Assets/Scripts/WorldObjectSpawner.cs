@@ -45,7 +45,7 @@ public class WorldObjectSpawner : StagedSpawner {
 			Vector3 v3 = new Vector3(hit.point.x, 200, hit.point.z);
 			Debug.DrawLine(v3, hit.point, Color.yellow, 10.0f);
 			
-			GameObject spawnedObj = (GameObject)Instantiate(prefab, hit.point, Quaternion.identity);
+			GameObject spawnedObj = Instantiate(prefab, hit.point, Quaternion.identity);
 			spawnedObj.transform.parent = GameController.GetDynamicObjectParentRef();
 
 			Vector3 norm = (Vector3.up+hit.normal)/2f;

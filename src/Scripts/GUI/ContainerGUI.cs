@@ -172,7 +172,7 @@ public class ContainerGUI : MonoBehaviour, ContainerListener {
 				px = contSlotSize*cx + padding;
 				
 				//create slot game object
-				GameObject newSlot = (GameObject)Instantiate(slotPrefab);
+				GameObject newSlot = Instantiate(slotPrefab);
 				
 				//add the slot into the container
 				AddSlot(newSlot, px, py, invCount, ContainerSlot.SLOT_STYLE_DEFAULT);
@@ -202,7 +202,7 @@ public class ContainerGUI : MonoBehaviour, ContainerListener {
 		py = -padding;
 		
 		//create slot game object for the output
-		GameObject outSlot = (GameObject)Instantiate(slotPrefab);
+		GameObject outSlot = Instantiate(slotPrefab);
 		
 		//add the slot into the container
 		AddSlot(outSlot, px, py, invCount, ContainerSlot.SLOT_STYLE_OUTPUT);
@@ -215,7 +215,7 @@ public class ContainerGUI : MonoBehaviour, ContainerListener {
 		py = -(contSlotSize + padding);
 		
 		//create slot game object for the fuel
-		GameObject fuelSlot = (GameObject)Instantiate(slotPrefab);
+		GameObject fuelSlot = Instantiate(slotPrefab);
 		
 		//add the slot into the container
 		AddSlot(fuelSlot, px, py, invCount, ContainerSlot.SLOT_STYLE_FUEL);
@@ -228,7 +228,7 @@ public class ContainerGUI : MonoBehaviour, ContainerListener {
 		py = -padding;
 		
 		//create slot game object for the input
-		GameObject inSlot = (GameObject)Instantiate(slotPrefab);
+		GameObject inSlot = Instantiate(slotPrefab);
 		
 		//add the slot into the container
 		AddSlot(inSlot, px, py, invCount, ContainerSlot.SLOT_STYLE_DEFAULT);
@@ -254,7 +254,7 @@ public class ContainerGUI : MonoBehaviour, ContainerListener {
 		px = padding;
 		py = -padding;
 		
-		GameObject resSlot = (GameObject)Instantiate(slotPrefab);
+		GameObject resSlot = Instantiate(slotPrefab);
 		
 		//add the slot into the container
 		AddSlot(resSlot, px, py, 0, ContainerSlot.SLOT_STYLE_FUEL);
@@ -280,7 +280,7 @@ public class ContainerGUI : MonoBehaviour, ContainerListener {
 		float px = padding;
 		float py = -5;
 		
-		GameObject resSlot = (GameObject)Instantiate(slotPrefab);
+		GameObject resSlot = Instantiate(slotPrefab);
 		
 		//add the slot into the container
 		AddSlot(resSlot, px, py, 0, ContainerSlot.SLOT_STYLE_FUEL);
@@ -301,7 +301,7 @@ public class ContainerGUI : MonoBehaviour, ContainerListener {
 		float px = padding;
 		float py = -5;
 		
-		GameObject resSlot = (GameObject)Instantiate(slotPrefab);
+		GameObject resSlot = Instantiate(slotPrefab);
 		
 		//add the slot into the container
 		AddSlot(resSlot, px, py, 0, ContainerSlot.SLOT_STYLE_OUTPUT);

@@ -21,7 +21,7 @@ public class CoverControl : MonoBehaviour {
 	
 	public static CoverControl GetRef() {
 		if (reference == null) {
-			reference = FindObjectOfType<CoverControl>() as CoverControl;
+			reference = FindObjectOfType<CoverControl>();
 		}
 		return reference;
 	}

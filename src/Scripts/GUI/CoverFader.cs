@@ -25,7 +25,7 @@ public class CoverFader : MonoBehaviour {
 	 */
 	public static CoverFader GetRef() {
 		if (reference == null) {
-			reference = FindObjectOfType<CoverFader>() as CoverFader;
+			reference = FindObjectOfType<CoverFader>();
 		}
 		return reference;
 	}

@@ -16,7 +16,7 @@ public class CoverFlashControl : MonoBehaviour {
 
 	public static CoverFlashControl GetRef() {
 		if (reference == null) {
-			reference = FindObjectOfType<CoverFlashControl>() as CoverFlashControl;
+			reference = FindObjectOfType<CoverFlashControl>();
 		}
 		return reference;
 	}

@@ -17,7 +17,7 @@ public class DeadTextControl : MonoBehaviour {
 	
 	public static DeadTextControl GetRef() {
 		if (reference == null) {
-			reference = FindObjectOfType<DeadTextControl>() as DeadTextControl;
+			reference = FindObjectOfType<DeadTextControl>();
 		}
 		return reference;
 	}
@@ -46,7 +46,7 @@ public class DeadTextControl : MonoBehaviour {
 				
 				//make item
 				GameObject itemG = Instantiate(itemPrefab);
-				RectTransform rt = (RectTransform)itemG.GetComponent<RectTransform>();
+				RectTransform rt = itemG.GetComponent<RectTransform>();
 				rt.SetParent(transform);
 				rt.localPosition = new Vector3(-300, py, 0);
 				rt.localRotation = Quaternion.identity;
@@ -65,7 +65,7 @@ public class DeadTextControl : MonoBehaviour {
 				string h = "Prefabs/Decals/hair"+game.deadDecals[i][0];
 				Debug.Log("hair path:"+h);
 				GameObject hairPrefab = (GameObject)Resources.Load(h);
-				GameObject hairG = (GameObject)GameObject.Instantiate(hairPrefab);
+				GameObject hairG = GameObject.Instantiate(hairPrefab);
 				hairG.layer = LayerMask.NameToLayer("UI");
 				hairG.transform.parent = hitem;
 				hairG.transform.localPosition = Vector3.zero;
@@ -74,7 +74,7 @@ public class DeadTextControl : MonoBehaviour {
 				
 				string b = "Prefabs/Decals/beard"+game.deadDecals[i][1];
 				GameObject beardPrefab = (GameObject)Resources.Load(b);
-				GameObject beardG = (GameObject)GameObject.Instantiate(beardPrefab);
+				GameObject beardG = GameObject.Instantiate(beardPrefab);
 				beardG.layer = LayerMask.NameToLayer("UI");
 				beardG.transform.parent = hitem;
 				beardG.transform.localPosition = Vector3.zero;

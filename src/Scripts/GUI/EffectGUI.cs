@@ -18,13 +18,13 @@ public class EffectGUI : MonoBehaviour {
 	
 	public static EffectGUI GetRef() {
 		if (reference == null) {
-			reference = FindObjectOfType<EffectGUI>() as EffectGUI;
+			reference = FindObjectOfType<EffectGUI>();
 		}
 		return reference;
 	}
 	
 	public void AddEffect(ActorEffect ae) {
-		GameObject go = (GameObject)Instantiate(symbolPrefab, Vector3.zero, Quaternion.identity);
+		GameObject go = Instantiate(symbolPrefab, Vector3.zero, Quaternion.identity);
 		EffectSymbol es = go.GetComponent<EffectSymbol>();
 		es.SetEffect(ae);
 		go.transform.SetParent(transform, false);

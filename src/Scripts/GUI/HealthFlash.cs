@@ -20,7 +20,7 @@ public class HealthFlash : MonoBehaviour {
 
 	public static HealthFlash GetInstance() {
 		if (instance == null) {
-			instance = FindObjectOfType<HealthFlash>() as HealthFlash;
+			instance = FindObjectOfType<HealthFlash>();
 		}
 		return instance;
 	}

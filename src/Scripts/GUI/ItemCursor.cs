@@ -16,7 +16,7 @@ public class ItemCursor : MonoBehaviour {
 	
 	public static ItemCursor GetRef() {
 		if (reference == null) {
-			reference = FindObjectOfType<ItemCursor>() as ItemCursor;
+			reference = FindObjectOfType<ItemCursor>();
 		}
 		return reference;
 	}

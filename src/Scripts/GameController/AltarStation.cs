@@ -77,7 +77,7 @@ public class AltarStation : ContainerInteractable, ContainerChecker, TimeWarper,
 		
 		GameObject containerGUIPrefab = (GameObject)Resources.Load("Prefabs/Misc/ContainerGUI");
 		GameObject guiObj = GameObject.Find("HUD").transform.Find("HUDCanvas").Find("InventoryGUI").gameObject;
-		GameObject containerGUIObj = (GameObject)Object.Instantiate(containerGUIPrefab, Vector3.zero, Quaternion.identity);
+		GameObject containerGUIObj = Object.Instantiate(containerGUIPrefab, Vector3.zero, Quaternion.identity);
 		containerGUIObj.transform.SetParent(guiObj.transform, false);
 		containerGUIObj.transform.localPosition = new Vector3(260, -100, 0);
 		containerGUI = containerGUIObj.GetComponent<ContainerGUI>();

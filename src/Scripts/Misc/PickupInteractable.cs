@@ -30,7 +30,7 @@ public class PickupInteractable : Interactable
             num--;
             if (inv.CanAdd(pickupPrefab.GetComponent<Item>().itemName))
             {
-                GameObject pickupInst = (GameObject)Instantiate(pickupPrefab, transform.position, Quaternion.identity);
+                GameObject pickupInst = Instantiate(pickupPrefab, transform.position, Quaternion.identity);
                 inv.AddItem(pickupInst);
             }
         }

@@ -274,7 +274,7 @@ public class Inventory : MonoBehaviour, ContainerListener {
 		int nextIndex = 0;
 
 		for(int i=0; i<9; i++){
-			GameObject icon = (GameObject) Instantiate(slotPrefab);
+			GameObject icon = Instantiate(slotPrefab);
 			RectTransform r = icon.GetComponent<RectTransform>();
 			
 			icon.transform.SetParent(invPanel.transform, false);
@@ -300,7 +300,7 @@ public class Inventory : MonoBehaviour, ContainerListener {
 			y = -(slotSize * i + padding);
 			for(int g = 0; g < rows;g++){
 				x = (slotSize * g + padding);
-				GameObject icon = (GameObject) Instantiate(slotPrefab);
+				GameObject icon = Instantiate(slotPrefab);
 				RectTransform r = icon.GetComponent<RectTransform>();
 				
 				icon.transform.SetParent(invPanel2.transform, false);

@@ -126,22 +126,22 @@ public class PlayerActor : Actor, TimeWarper {
 		maxHealth = atPowerBase;
 		if(stats.ContainsKey(BOOST_MAXHEALTH)){
 			float amount = (float)stats[BOOST_MAXHEALTH];
-			maxHealth += (float)amount;
+			maxHealth += amount;
 		}
 		maxStamina = atPowerBase;
 		if(stats.ContainsKey(BOOST_MAXSTAMINA)){
 			float amount = (float)stats[BOOST_MAXSTAMINA];
-			maxStamina += (float)amount;
+			maxStamina += amount;
 		}
 		maxFood = atPowerBase;
 		if(stats.ContainsKey(BOOST_MAXFOOD)){
 			float amount = (float)stats[BOOST_MAXFOOD];
-			maxFood += (float)amount;
+			maxFood += amount;
 		}
 		maxWater = atPowerBase;
 		if(stats.ContainsKey(BOOST_MAXWATER)){
 			float amount = (float)stats[BOOST_MAXWATER];
-			maxWater += (float)amount;
+			maxWater += amount;
 		}
 
 		atPower = atPowerBase;

@@ -409,7 +409,7 @@ public class PlayerControls : MonoBehaviour {
 			Destroy(itemGO);
 
 			for(int i = 0; i < item.consumeLeftovers.Length; i++){
-				GameObject leftover = (GameObject)Instantiate(item.consumeLeftovers[i], transform.position, Quaternion.identity);
+				GameObject leftover = Instantiate(item.consumeLeftovers[i], transform.position, Quaternion.identity);
 				if(!inv.AddItem(leftover)){
 					leftover.transform.position = transform.position + Vector3.up * 2 + transform.forward * 2;
 					leftover.GetComponent<Item>().Activate();

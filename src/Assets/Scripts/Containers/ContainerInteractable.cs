@@ -29,7 +29,7 @@ public class ContainerInteractable : Interactable, ContainerListener
         GameObject guiPrefab = (GameObject)Resources.Load("Prefabs/Misc/ContainerGUI");
         GameObject invGUI = GameObject.Find("HUD").transform.Find("HUDCanvas").Find("InventoryGUI").gameObject;
 
-        GameObject cgo = (GameObject)Instantiate(guiPrefab, Vector3.zero, Quaternion.identity);
+        GameObject cgo = Instantiate(guiPrefab, Vector3.zero, Quaternion.identity);
         cgo.transform.SetParent(invGUI.transform, false);
         cgo.transform.localPosition = new Vector3(260, -100, 0);
 

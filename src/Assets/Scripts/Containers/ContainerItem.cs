@@ -29,7 +29,7 @@ public class ContainerItem : Item {
     private void AddOrDropItem(GameObject user, GameObject prefab)
     {
         Inventory ic = user.GetComponent<Inventory>();
-        GameObject newItemGO = (GameObject)Instantiate(prefab, user.transform.position, Quaternion.identity);
+        GameObject newItemGO = Instantiate(prefab, user.transform.position, Quaternion.identity);
         bool success = ic.AddItem(newItemGO);
 
         if (!success)

@@ -13,7 +13,7 @@ public class InvLog : MonoBehaviour
 
 	public void LogAdd(string txt)
     {
-        GameObject go = GameObject.Instantiate(invLogPrefab, transform.position, Quaternion.identity) as GameObject;
+        GameObject go = GameObject.Instantiate(invLogPrefab, transform.position, Quaternion.identity);
         go.transform.SetParent(transform, false);
         go.transform.localPosition = Vector3.zero;
 
