@@ -15,7 +15,7 @@ public class AutoSceneLoader : MonoBehaviour
     {
         if (Time.time > menuLoadTime)
         {
-            SceneManager.LoadScene(1);
+            SceneManager.LoadScene(GameController.SCENE_INDEX_MAINMENU);
         }
     }
 }

@@ -65,7 +65,7 @@ public class SceneFader : MonoBehaviour {
     public void FadeEnd(int delay)
     {
         fademode = MODE_FADE_TRANSITION;
-        loadingScene = 2;
+        loadingScene = GameController.SCENE_INDEX_END;
         CoverFader.GetRef().FadeOut(delay);
     }
 
@@ -611,7 +611,7 @@ public class SerialisazionUtil {
         GameObject player = GameController.GetRef().GetPlayerRef();
         GameState gameState = GameController.GetRef().GetGameState();
         int sceneIndex = SceneManager.GetActiveScene().buildIndex;
-        if (sceneIndex > 1) {
+        if (sceneIndex > GameController.SCENE_INDEX_MAINMENU) {
             PlayerActor pActor = player.GetComponent<PlayerActor>();
             if (pActor.IsAlive()) {
                 SaveInfoControl playerSaveControl = player.GetComponent<SaveInfoControl>();

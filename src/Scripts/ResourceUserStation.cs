@@ -34,7 +34,7 @@ public class ResourceUserStation : ContainerInteractable, ContainerChecker, ResU
 		contGUIGO.transform.SetParent (hud.transform, false);
 		contGUIGO.transform.localPosition = new Vector3 (260.0f, -100.0f, 0.0f);
 		containerGUI = contGUIGO.GetComponent<ContainerGUI> ();
-		containerGUI.Setup (2, 1, 1, description, container);
+		containerGUI.Setup (ContainerGUI.CONTAINER_TYPE_RESUSER, 1, 1, description, container);
 		containerGUI.RegisterResUser (resUser);
 	}
 

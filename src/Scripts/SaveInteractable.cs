@@ -67,7 +67,7 @@ public class SaveInteractable : Interactable
 
 	public void DoSleep (float hours)
 	{
-		int sleeptime = Mathf.FloorToInt (hours * 100.0f);
+		int sleeptime = Mathf.FloorToInt (hours * World.HOUR_LENGTH);
 
 		delay = 8.0f;
 

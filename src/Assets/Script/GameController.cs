@@ -134,16 +134,16 @@ public class GameController : MonoBehaviour, TimeWarper {
 		string lower = text + " met his end on an unknown island...";
 
 		switch (damCause) {
-			case 0:
+			case PlayerActor.DAMAGE_CAUSE_STARVATION:
 				lower = text + " ran out of provisions...";
 				break;
-			case 1:
+			case PlayerActor.DAMAGE_CAUSE_FIRE:
 				lower = text + " played with fire and got burned...";
 				break;
-			case 2:
+			case PlayerActor.DAMAGE_CAUSE_CREATURE:
 				lower = text + " was picked apart by the vicious wildlife...";
 				break;
-			case 4:
+			case PlayerActor.DAMAGE_CAUSE_NECROS:
 				lower = text + " was drawn into the void by dark forces...";
 				break;
 		}
@@ -187,7 +187,7 @@ public class GameController : MonoBehaviour, TimeWarper {
 		int timePlayed = gameState.timePlayed;
 		timePlayed += add;
 		gameState.timePlayed = timePlayed;
-		int daysPassed = Mathf.FloorToInt(timePlayed / 2400f);
+		int daysPassed = Mathf.FloorToInt(timePlayed / World.DAY_LENGTH);
 		int daysPassedOld = gameState.daysPassed;
 		gameState.daysPassed = daysPassed;
 		if (daysPassed > daysPassedOld) {
@@ -201,9 +201,9 @@ public class GameController : MonoBehaviour, TimeWarper {
 
 	private void CheckRescue() {
 		if (gameState.timePlayed > nextRescueCheck || debugRescue) {
-			nextRescueCheck = (gameState.daysPassed + 1) * 2400f + 600;
+			nextRescueCheck = (gameState.daysPassed + 1) * World.DAY_LENGTH + 600;
 			Debug.Log("setting next rescue check to: " + nextRescueCheck);
-			bool rescue = gameState.daysPassed >= 4 &&
+			bool rescue = gameState.daysPassed >= GlobalConstants.MIN_DAYS_RESCUE &&
 			              Random.value <= rescueChance / 100 &&
 			              GetPlayerRef().activeSelf && GetPlayerRef().GetComponent<PlayerActor>().IsAlive();
 			if (rescue || debugRescue) {

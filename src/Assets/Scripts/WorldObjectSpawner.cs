@@ -59,14 +59,14 @@ public class WorldObjectSpawner : StagedSpawner {
 
 
 	int GetSurfaceType(string objectName) {
-		int type = 1;
+		int type = SurfaceUtil.SURFACE_GRASS;
 
 		switch(objectName) {
 		case "CrabNest":
-			type = 0;
+			type = SurfaceUtil.SURFACE_SAND;
 			break;
 		default:
-			type = 1;
+			type = SurfaceUtil.SURFACE_GRASS;
 			break;
 
 		}

@@ -30,7 +30,7 @@ public class AvatarAgent : LifeformAgent2 {
     }
 
     public override bool IsValidPos(RaycastHit hit) {
-        return SurfaceUtil.IsValidPos(hit, 1, 50);
+        return SurfaceUtil.IsValidPos(hit, SurfaceUtil.SURFACE_GRASS, 50);
     }
 
 }

@@ -82,7 +82,7 @@ public class AltarStation : ContainerInteractable, ContainerChecker, TimeWarper,
 		containerGUIObj.transform.localPosition = new Vector3(260, -100, 0);
 		containerGUI = containerGUIObj.GetComponent<ContainerGUI>();
 		
-		containerGUI.Setup(3, 1, 1, description, container);
+		containerGUI.Setup(ContainerGUI.CONTAINER_TYPE_ALTAR, 1, 1, description, container);
 		
 		containerGUI.RegisterResUser(resUser);
 	}
@@ -173,7 +173,7 @@ public class AltarStation : ContainerInteractable, ContainerChecker, TimeWarper,
 	public override void ContainerEvent(int type, int index)
 	{
 
-		if (type == 0)
+		if (type == Container.CE_ADD)
 		{
 			resUser.Activate();
 			Inventory.GetRef().DeactivateContainer(this);

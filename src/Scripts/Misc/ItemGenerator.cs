@@ -36,7 +36,7 @@ public class ItemGenerator : ContainerInteractable, ContainerChecker, TimeWarper
         go.transform.SetParent(hud.transform, false);
         go.transform.localPosition = new Vector3(260, -100, 0);
         containerGUI = go.GetComponent<ContainerGUI>();
-        containerGUI.Setup(4, 1, 1, description, container);
+        containerGUI.Setup(ContainerGUI.CONTAINER_TYPE_ITEMGEN, 1, 1, description, container);
     }
 
     private void Update()

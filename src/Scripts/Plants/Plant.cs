@@ -134,7 +134,7 @@ public class Plant : Actor, TimeWarper
     {
         if (Time.time < nextUpdateTime) { return; }
 
-        nextUpdateTime = Time.time + updateDelay + Random.Range(-10f, updateDelayDev);
+        nextUpdateTime = Time.time + updateDelay + Random.Range(-updateDelayDev, updateDelayDev);
 
         if (growing)
             DoGrow();
@@ -168,7 +168,7 @@ public class Plant : Actor, TimeWarper
 
     private void DoTrace()
     {
-        if (!ObjectTracker.GetRef().CanSpawn("PLANTS")) { return; }
+        if (!ObjectTracker.GetRef().CanSpawn(ObjectTracker.KEY_PLANTS)) { return; }
 
         RaycastHit hit;
         Vector3 origin = transform.position + transform.up * 18;

@@ -81,7 +81,7 @@ public class BuildingMarker : MonoBehaviour {
                 }
                 break;
             case BuildingType.GRASS:
-                if(isGrd && SurfaceUtil.IsValidPos(hit, 1))
+                if(isGrd && SurfaceUtil.IsValidPos(hit, SurfaceUtil.SURFACE_GRASS))
                 {
                     materialMatch = true;
                 }
@@ -93,7 +93,7 @@ public class BuildingMarker : MonoBehaviour {
                 }
                 break;
             case BuildingType.SAND:
-                if(isGrd && SurfaceUtil.IsValidPos(hit, 0))
+                if(isGrd && SurfaceUtil.IsValidPos(hit, SurfaceUtil.SURFACE_SAND))
                 {
                     materialMatch = true;
                 }

@@ -34,7 +34,7 @@ public class ContainerInteractable : Interactable, ContainerListener
         cgo.transform.localPosition = new Vector3(260, -100, 0);
 
         containerGUI = cgo.GetComponent<ContainerGUI>();
-        containerGUI.Setup(0, containerRows, containerColumns, description, container);
+        containerGUI.Setup(ContainerGUI.CONTAINER_TYPE_DEFAULT, containerRows, containerColumns, description, container);
     }
 
     void Update()

@@ -60,7 +60,7 @@ public class CraftingStation : ContainerInteractable, ContainerChecker, ResUserF
         cgo.transform.localPosition = new Vector3(260, -100, 0);
 
         containerGUI = cgo.GetComponent<ContainerGUI>();
-        containerGUI.Setup(1, 1, 1, description, container);
+        containerGUI.Setup(ContainerGUI.CONTAINER_TYPE_CRAFTSTATION, 1, 1, description, container);
         containerGUI.RegisterResUser(resUser);
     }
 

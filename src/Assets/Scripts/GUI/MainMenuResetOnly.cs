@@ -87,7 +87,7 @@ public class MainMenu : MonoBehaviour
         DeadTextControl.GetRef().Reset();
 
         loadScreen.SetActive(true);
-        SceneManager.LoadScene(3);
+        SceneManager.LoadScene(GameController.SCENE_INDEX_ISLAND);
     }
 
     public void DoCloseNGPrompt()
@@ -99,7 +99,7 @@ public class MainMenu : MonoBehaviour
     void StartGame()
     {
         loadScreen.SetActive(true);
-        SceneManager.LoadScene(3);
+        SceneManager.LoadScene(GameController.SCENE_INDEX_ISLAND);
     }
 
     public void DoContinueGame()
@@ -109,7 +109,7 @@ public class MainMenu : MonoBehaviour
         try
         {
             SerialisazionUtil.LoadGame();
-            SceneManager.LoadScene(3);
+            SceneManager.LoadScene(GameController.SCENE_INDEX_ISLAND);
         }
         catch(System.Exception e)
         {

@@ -17,7 +17,7 @@ public class PlantSpawnUtil
             return null;
         }
 
-        bool validPos = SurfaceUtil.IsValidPos(hit, 1);
+        bool validPos = SurfaceUtil.IsValidPos(hit, SurfaceUtil.SURFACE_GRASS);
         if (validPos)
         {
             GameObject plantObj = SurfaceUtil.CreateGroundObjectAt(hit, prefab);

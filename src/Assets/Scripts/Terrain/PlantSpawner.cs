@@ -38,10 +38,10 @@ public class PlantSpawner : Spawner
             randVec.y = i * 35;
 
             int xCount = 0;
-            for (float x = -400; x < 400; x += gridSizePlants)
+            for (float x = -worldRadius; x < worldRadius; x += gridSizePlants)
             {
                 int yCount = 0;
-                for (float y = -400; y < 400; y += gridSizePlants)
+                for (float y = -worldRadius; y < worldRadius; y += gridSizePlants)
                 {
                     randVec.x = x + Random.Range(-range, range);
                     randVec.z = y + Random.Range(-range, range);

@@ -47,7 +47,7 @@ public class RandomLootSpawner : Spawner
         RaycastHit hit;
 
         Vector3 origin = Vector3.zero;
-        bool found = SurfaceUtil.FindRandomPos(origin, worldRadius, allLayers, "Water", 99, 40, 100, out hit);
+        bool found = SurfaceUtil.FindRandomPos(origin, worldRadius, allLayers, "Water", SurfaceUtil.SURFACE_ANY, 40, 100, out hit);
         if (found)
         {
             Debug.Log("Spawning flotsam!");
@@ -76,7 +76,7 @@ public class RandomLootSpawner : Spawner
         RaycastHit hit;
         Vector3 origin = Vector3.zero;
 
-        bool found = SurfaceUtil.FindRandomPos(origin, worldRadius, allLayers, "Ground", 0, 40, 100, out hit);
+        bool found = SurfaceUtil.FindRandomPos(origin, worldRadius, allLayers, "Ground", SurfaceUtil.SURFACE_SAND, 40, 100, out hit);
         if (found)
         {
             Debug.Log("Spawning stranded item!");
@@ -95,7 +95,7 @@ public class RandomLootSpawner : Spawner
         RaycastHit hit;
         Vector3 origin = Vector3.zero;
 
-        bool found = SurfaceUtil.FindRandomPos(origin, worldRadius, allLayers, "Ground", 1, 40, 100, out hit);
+        bool found = SurfaceUtil.FindRandomPos(origin, worldRadius, allLayers, "Ground", SurfaceUtil.SURFACE_GRASS, 40, 100, out hit);
         if (found)
         {
             Debug.Log("Spawning land item!");

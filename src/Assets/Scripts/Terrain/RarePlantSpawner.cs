@@ -40,7 +40,7 @@ public class RarePlantSpawner : StagedSpawner
 
         int gridSizeBushes = 100;
         RaycastHit hit;
-        bool found = SurfaceUtil.FindRandomPos(Vector3.zero, worldRadius, gridSizeBushes, 200, allLayers, "Ground", 1, 40, 50, 35, 100, out hit);
+        bool found = SurfaceUtil.FindRandomPos(Vector3.zero, worldRadius, gridSizeBushes, 200, allLayers, "Ground", SurfaceUtil.SURFACE_GRASS, 40, 50, 35, 100, out hit);
         if (found)
         {
             Debug.Log("Spawning rare plant at: " + hit.point);

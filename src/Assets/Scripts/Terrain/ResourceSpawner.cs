@@ -32,7 +32,7 @@ public class ResourceSpawner : StagedSpawner
 
         //pick a random point along the aoe surface
         RaycastHit hit;
-        bool found = SurfaceUtil.FindRandomPos(Vector3.zero, worldRadius, allLayers, "Ground", 1, 25, 150, out hit);
+        bool found = SurfaceUtil.FindRandomPos(Vector3.zero, worldRadius, allLayers, "Ground", SurfaceUtil.SURFACE_GRASS, 25, 150, out hit);
         if (found)
         {
             Vector3 tmpPoint = new Vector3(hit.point.x, 200.0f, hit.point.z);
@@ -88,7 +88,7 @@ public class ResourceSpawner : StagedSpawner
             return null;
         }
 
-        bool validPos = SurfaceUtil.IsValidPos(hit, 1);
+        bool validPos = SurfaceUtil.IsValidPos(hit, SurfaceUtil.SURFACE_GRASS);
         if (validPos)
         {
             GameObject resObj = SurfaceUtil.CreateGroundObjectAt(hit, prefab);

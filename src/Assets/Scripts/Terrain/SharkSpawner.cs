@@ -19,7 +19,7 @@ public class SharkSpawner : Spawner
         while (num > 0)
         {
             RaycastHit hit;
-            bool found = SurfaceUtil.FindRandomPos(Vector3.zero, worldRadius, allLayers, "Water", 99, 40, 100, out hit);
+            bool found = SurfaceUtil.FindRandomPos(Vector3.zero, worldRadius, allLayers, "Water", SurfaceUtil.SURFACE_ANY, 40, 100, out hit);
             if (found)
             {
                 GameObject obj = Instantiate(prefab, hit.point, Quaternion.identity);

@@ -47,7 +47,7 @@ public class StartItemSpawner : Spawner
 
         RaycastHit hit;
         Vector3 origin = transform.position;
-        bool found = SurfaceUtil.FindRandomPos(origin, 5, allLayers, "Ground", 0, 60, 0, out hit);
+        bool found = SurfaceUtil.FindRandomPos(origin, 5, allLayers, "Ground", SurfaceUtil.SURFACE_SAND, 60, 0, out hit);
         if (found)
         {
             GameObject furniture = Instantiate(prefab, hit.point, Quaternion.identity);
@@ -63,7 +63,7 @@ public class StartItemSpawner : Spawner
         RaycastHit hit;
         Vector3 dir = -transform.position.normalized;
         Vector3 origin = transform.position + dir * 10.0f;
-        bool found = SurfaceUtil.FindRandomPos(origin, 25, allLayers, "Ground", 99, 60, 0, out hit);
+        bool found = SurfaceUtil.FindRandomPos(origin, 25, allLayers, "Ground", SurfaceUtil.SURFACE_ANY, 60, 0, out hit);
         if (found)
         {
             GameObject obj = Instantiate(prefab, hit.point + Vector3.up, Quaternion.identity);

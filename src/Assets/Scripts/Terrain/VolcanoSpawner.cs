@@ -45,7 +45,7 @@ public class VolcanoSpawner : Spawner
         }
 
         RaycastHit hit;
-        bool found = SurfaceUtil.FindRandomPos(Vector3.zero, worldRadius, 100, 200, allLayers, "Ground", 1, 20, 50, 0, 40, out hit);
+        bool found = SurfaceUtil.FindRandomPos(Vector3.zero, worldRadius, 100, 200, allLayers, "Ground", SurfaceUtil.SURFACE_GRASS, 20, 50, 0, 40, out hit);
         if (found)
         {
             Debug.Log("Spawning volcano!");

@@ -13,7 +13,7 @@ public class LifeformAgent2 : Actor {
     }
 
     public float actionDist = 2.5f;
-    public int preferredSurface = 1;
+    public int preferredSurface = SurfaceUtil.SURFACE_GRASS;
     public int sightRange = 40;
     public int chaseTime = 10;
     public int fleeTime = 10;
@@ -97,7 +97,7 @@ public class LifeformAgent2 : Actor {
     }
 
     void Start() {
-        SetState(0);
+        SetState(STATE_IDLE);
     }
 
     #region simple nav methods
