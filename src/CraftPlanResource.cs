@@ -22,7 +22,7 @@ public class CraftPlanResource
         Initialize();
 
         //load saved plans
-        ArrayList unlocked = GameController.GetRef().GetGameState().usedPlans;
+        ArrayList usedPlans = GameController.GetRef().GetGameState().usedPlans;
 
         bool activatedPlan = false;
 
@@ -41,7 +41,7 @@ public class CraftPlanResource
                 bool add = true;
                 for (int j = 0; j < prereqs.Length; j++)
                 {
-                    if (!unlocked.Contains(prereqs[j]))
+                    if (!usedPlans.Contains(prereqs[j]))
                     {
                         add = false;
                     }
@@ -89,9 +89,9 @@ public class CraftPlanResource
     {
         Initialize();
 
-        string[] name = null;
-        resTypesTable.TryGetValue(id, out name);
-        return name;
+        string[] resTypes = null;
+        resTypesTable.TryGetValue(id, out resTypes);
+        return resTypes;
 
     }
 

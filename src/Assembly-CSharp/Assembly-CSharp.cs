@@ -243,9 +243,9 @@ public class SceneInitializer {
         GameObject player = GameController.GetRef().GetPlayerRef();
 
         if (gameState.player != null) {
-            SaveInfo new_savedPlayer = gameState.player;
-            SaveInfoControl new_playerSaveControl = player.GetComponent<SaveInfoControl>();
-            new_playerSaveControl.SetSaveInfo(new_savedPlayer);
+            SaveInfo savedPlayer = gameState.player;
+            SaveInfoControl playerSaveControl = player.GetComponent<SaveInfoControl>();
+            playerSaveControl.SetSaveInfo(savedPlayer);
         }
         
         // Decals
@@ -473,9 +473,9 @@ public class SaveInfoControl : MonoBehaviour {
                 List<int> positions = (List<int>)si.props["itempositions"];
                 for (int i = 0; i < items.Count; i++) {
                     SaveInfo it = items[i];
-                    int pos_ = positions[i];
+                    int itemPos = positions[i];
                     GameObject item = SaveInfoUtil.Create(it);
-                    if (item != null) container.AddItemAt(pos_, item,false);
+                    if (item != null) container.AddItemAt(itemPos, item,false);
                 }
             }            
         }

@@ -225,10 +225,10 @@ public class WaterInteractable : Interactable, TimeWarper, Saveable
 			user.GetComponent<AudioSource> ().PlayOneShot (collectSound);
 		} else if (currentAction == 1) {
 			Inventory inv = user.GetComponent<Inventory> ();
-			GameObject bottlePrefab = Instantiate (waterBottlePrefab, user.transform.position, Quaternion.identity);
-			bool success = inv.AddItem (bottlePrefab);
+			GameObject waterBottle = Instantiate (waterBottlePrefab, user.transform.position, Quaternion.identity);
+			bool success = inv.AddItem (waterBottle);
 			if (!success) {
-				Destroy (bottlePrefab);
+				Destroy (waterBottle);
 				InfoTextDisplay.GetRef ().DisplayText ("Inventory is full!");
 				return;
 			}

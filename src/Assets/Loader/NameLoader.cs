@@ -15,8 +15,8 @@ public class NameLoader
 		ArrayList fnames = new ArrayList();
 		ArrayList lnames = new ArrayList();
 
-		TextAsset metrics = (TextAsset)Resources.Load ("playernames", typeof(TextAsset));
-		StringReader textStream = new StringReader(metrics.text);
+		TextAsset namesFile = (TextAsset)Resources.Load ("playernames", typeof(TextAsset));
+		StringReader textStream = new StringReader(namesFile.text);
 		string line;
 		while ((line = textStream.ReadLine()) != null) 
 		{

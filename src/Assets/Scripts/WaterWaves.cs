@@ -22,7 +22,7 @@ public class WaterWaves : MonoBehaviour {
 		Mesh m = new Mesh();
 
 		int width = 5;
-		int height = 10;
+		int cellSize = 10;
 		int i = 0;
 		int b = 0;
 
@@ -39,22 +39,22 @@ public class WaterWaves : MonoBehaviour {
 				int v3 = i+2;
 				int v4 = i+3;
 
-				Vector3 vec1 = new Vector3(x*height, 0, z*height);
+				Vector3 vec1 = new Vector3(x*cellSize, 0, z*cellSize);
 				Vector2 uv1 = new Vector2(0, 0);
 				verts[v1] = vec1;
 				uvs[v1] = uv1;
 
-				Vector3 vec2 = new Vector3(x*height, 0, z*height+height);
+				Vector3 vec2 = new Vector3(x*cellSize, 0, z*cellSize+cellSize);
 				Vector2 uv2 = new Vector2(0, 0);
 				verts[v2] = vec2;
 				uvs[v2] = uv2;
 
-				Vector3 vec3 = new Vector3(x*height+height, 0, z*height+height);
+				Vector3 vec3 = new Vector3(x*cellSize+cellSize, 0, z*cellSize+cellSize);
 				Vector2 uv3 = new Vector2(0, 0);
 				verts[v3] = vec3;
 				uvs[v3] = uv3;
 
-				Vector3 vec4 = new Vector3(x*height+height, 0, z*height);
+				Vector3 vec4 = new Vector3(x*cellSize+cellSize, 0, z*cellSize);
 				Vector2 uv4 = new Vector2(0, 0);
 				verts[v4] = vec4;
 				uvs[v4] = uv4;

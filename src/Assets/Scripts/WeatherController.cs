@@ -295,10 +295,10 @@ public class WeatherController : MonoBehaviour, TimeWarper {
 
 		float random = Random.value;
 		if (random > 0.6f) {
-			RescueSign[] tanksigns = FindObjectsOfType<RescueSign>();
-			if (tanksigns.Length > 0) {
-				RescueSign tank = tanksigns[Random.Range(0, tanksigns.Length)]; 
-				StartLightning(tank.transform);
+			RescueSign[] signs = FindObjectsOfType<RescueSign>();
+			if (signs.Length > 0) {
+				RescueSign sign = signs[Random.Range(0, signs.Length)]; 
+				StartLightning(sign.transform);
 			}
 		}
 		else {

@@ -289,16 +289,16 @@ public class Inventory : MonoBehaviour, ContainerListener {
 		}
 
 
-		int numCols = 4;
-		int rows = 3;
+		int numRows = 4;
+		int numCols = 3;
 		int slotSize = 40;
 
 		float x = 0;
 		float y = 0;
 
-		for(int i=0; i< numCols; i++){
+		for(int i=0; i< numRows; i++){
 			y = -(slotSize * i + padding);
-			for(int g = 0; g < rows;g++){
+			for(int g = 0; g < numCols;g++){
 				x = (slotSize * g + padding);
 				GameObject icon = Instantiate(slotPrefab);
 				RectTransform r = icon.GetComponent<RectTransform>();

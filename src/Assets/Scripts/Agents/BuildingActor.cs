@@ -28,8 +28,8 @@ public class BuildingActor : Actor
         base.Die();
         if(ruinPrefab != null)
         {
-            GameObject ruby = Instantiate(ruinPrefab, transform.position, transform.rotation);
-            ruby.transform.SetParent(GameController.GetDynamicObjectParentRef());
+            GameObject ruin = Instantiate(ruinPrefab, transform.position, transform.rotation);
+            ruin.transform.SetParent(GameController.GetDynamicObjectParentRef());
         }
         Destroy(gameObject);
     }

@@ -105,9 +105,9 @@ public class BuildingMarker : MonoBehaviour {
             return false;
         }
 
-        float dotProd = Vector3.Angle(Vector3.up, transform.up);
+        float angle = Vector3.Angle(Vector3.up, transform.up);
 
-        if(dotProd > maxAngle)
+        if(angle > maxAngle)
         {
             return false;
         }

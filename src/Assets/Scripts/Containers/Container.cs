@@ -178,10 +178,10 @@ public class Container : MonoBehaviour {
 
     private void AddAndDeactivate(GameObject newItemGO, int index)
     {
-        List<GameObject> curItem = contents[index];
+        List<GameObject> slotItems = contents[index];
         Item item = newItemGO.GetComponent<Item>();
 
-        curItem.Add(newItemGO);
+        slotItems.Add(newItemGO);
         newItemGO.transform.SetParent(transform);
         newItemGO.transform.localPosition = Vector3.zero;
         item.Deactivate();
@@ -211,18 +211,18 @@ public class Container : MonoBehaviour {
 
     private bool CanAddAt(Item newItem, int index)
     {
-        List<GameObject> curItem = contents[index];
+        List<GameObject> slotItems = contents[index];
 
         bool canStack = false;
 
-        if (curItem.Count == 0)
+        if (slotItems.Count == 0)
         {
             canStack = true;
         }
         else
         {
-            Item content0Item = curItem[0].GetComponent<Item>();
-            if (newItem.itemName.Equals(content0Item.itemName) && curItem.Count < content0Item.maxStack)
+            Item content0Item = slotItems[0].GetComponent<Item>();
+            if (newItem.itemName.Equals(content0Item.itemName) && slotItems.Count < content0Item.maxStack)
             {
                 canStack = true;
             }

@@ -38,9 +38,9 @@ public class RarePlantSpawner : StagedSpawner
             return;
         }
 
-        int gridSizeBushes = 100;
+        int minRadius = 100;
         RaycastHit hit;
-        bool found = SurfaceUtil.FindRandomPos(Vector3.zero, worldRadius, gridSizeBushes, 200, allLayers, "Ground", SurfaceUtil.SURFACE_GRASS, 40, 50, 35, 100, out hit);
+        bool found = SurfaceUtil.FindRandomPos(Vector3.zero, worldRadius, minRadius, 200, allLayers, "Ground", SurfaceUtil.SURFACE_GRASS, 40, 50, 35, 100, out hit);
         if (found)
         {
             Debug.Log("Spawning rare plant at: " + hit.point);
