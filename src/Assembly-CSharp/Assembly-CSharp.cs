@@ -660,8 +660,7 @@ public class SerialisazionUtil {
             FileStream file = null;
                 try {
                     file = File.Open(saveFile, FileMode.Open);
-                    GameState gameState = (GameState)formatter.Deserialize(file);
-                    return gameState;
+                    return (GameState)formatter.Deserialize(file);
                 } catch (Exception e) { throw e; } finally {
                     if (file != null) file.Close();
                 }

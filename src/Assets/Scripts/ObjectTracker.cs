@@ -86,8 +86,7 @@ public class ObjectTracker
 
 	public List<string> GetKeys()
 	{
-		List<string> keys = new List<string>(counts.Keys);
-		return keys;
+		return new List<string>(counts.Keys);
 	}
 
 	public int GetCount (string key)

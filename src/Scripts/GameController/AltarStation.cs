@@ -256,8 +256,7 @@ public class AltarStation : ContainerInteractable, ContainerChecker, TimeWarper,
 		float sleeptime = (float)props["sleeptime"];
 		activationTime = Time.time + sleeptime;
 
-		int s = (int)props["stage"];
-		stage = s;
+		stage = (int)props["stage"];
 		setupStageEffects();
 
 	}

@@ -63,8 +63,7 @@ public class World : MonoBehaviour, Saveable {
 	
 	// Update is called once per frame
 	void Update () {
-		float speed = ROTATESPEED;
-		sunParent.Rotate(speed * TIME_SCALE *Time.deltaTime, 0, 0);
+		sunParent.Rotate(ROTATESPEED * TIME_SCALE *Time.deltaTime, 0, 0);
 		if (moonParent != null) {
 			moonParent.rotation = sunParent.rotation;
 		}
@@ -162,7 +161,6 @@ public class World : MonoBehaviour, Saveable {
 		int windSpeed = w.windSpeed;
 		allProps.Add("windSpeed", windSpeed); 
 
-		Vector3 v = w.targetWindDir;
 		float[] wDirArray = new float[3];
 		wDirArray[0] = w.targetWindDir.x;
 		wDirArray[1] = w.targetWindDir.y;

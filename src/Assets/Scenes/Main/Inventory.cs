@@ -362,9 +362,7 @@ public class Inventory : MonoBehaviour, ContainerListener {
 	}
 
 	public GameObject RemoveItem(GameObject itemGO){
-		GameObject go = invContainer.RemoveItem(itemGO);
-		
-		return go;
+		return invContainer.RemoveItem(itemGO);
 
 	}
 
@@ -447,8 +445,7 @@ public class Inventory : MonoBehaviour, ContainerListener {
 	}
 
 	public GameObject RemoveItemAt(int index){
-		GameObject go = invContainer.RemoveItemAt(index);
-		return go;
+		return invContainer.RemoveItemAt(index);
 	}
 
 	public int GetSlotCount(){

@@ -156,8 +156,7 @@ public class ConstructionSite : Interactable, Saveable
     public Dictionary<string, object> GetSaveableProps()
     {
         Dictionary<string, object> res = new Dictionary<string, object>();
-        int[] resources = GetResources();
-        res.Add("resources", resources);
+        res.Add("resources", GetResources());
         return res;
     }
 

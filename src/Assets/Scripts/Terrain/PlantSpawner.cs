@@ -47,10 +47,9 @@ public class PlantSpawner : Spawner
                     randVec.z = y + Random.Range(-range, range);
 
                     RaycastHit rayHit;
-                    Vector3 down = Vector3.down;
 
                     //do a raycast to hit the terrain at a random location
-                    bool hit = Physics.Raycast(randVec, down, out rayHit, 35.0f, allLayers);
+                    bool hit = Physics.Raycast(randVec, Vector3.down, out rayHit, 35.0f, allLayers);
 
                     if (hit)
                     {
@@ -78,8 +77,7 @@ public class PlantSpawner : Spawner
 
             if (candidates.Count > 0)
             {
-                GameObject pick = candidates[Random.Range(0, candidates.Count)];
-                return pick;
+                return candidates[Random.Range(0, candidates.Count)];
             }
             else if (Random.value < 0.4f)
             {

@@ -64,12 +64,11 @@ public class ResourceSpawner : StagedSpawner
                 randVec.z = y + Random.Range(-gridHalf, gridHalf);
 
                 RaycastHit rayHit;
-                Vector3 down = Vector3.down;
 
                 int rIndex = Random.Range(0, spawnObjectsBase.Count);
 
                 //do a raycast to hit the terrain at a temporary random location
-                bool hit = Physics.Raycast(randVec, down, out rayHit, 110.0f, allLayers);
+                bool hit = Physics.Raycast(randVec, Vector3.down, out rayHit, 110.0f, allLayers);
 
                 if (hit)
                 {

@@ -94,7 +94,6 @@ public class StagedSpawner : Spawner, StageListener
             rng = Random.Range(0, objects.Count);
         }
 
-        GameObject prefab = objects[rng];
-        return prefab;
+        return objects[rng];
     }
 }

@@ -96,8 +96,7 @@ public class LifeformState2 {
 
         //path routine
         if(Time.time > nextPathUpdate) {
-            float val = Time.time + interval;
-            nextPathUpdate = val;
+            nextPathUpdate = Time.time + interval;
             IntervalUpdate();
         }
     }
